@@ -1,0 +1,18 @@
+namespace Privavio.PDFium
+{
+	using System;
+
+	/// <summary>
+	/// Excpetion thrown by the PDFium library
+	/// </summary>
+	public class PDFiumException : Exception
+	{
+		/// <summary>
+		/// Carries only a message; no native error code is stored.
+		/// </summary>
+		public PDFiumException(string message)
+			: base(message)
+		{
+		}
+	}
+}
