@@ -133,8 +133,18 @@ namespace Privavio.Obr {
         internal static extern int zbar_image_scanner_set_config(IntPtr scanner, int symbology, int config, int value);
         
         [DllImport(ZBar, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int zbar_image_scanner_parse_config(IntPtr scanner,
-            [MarshalAs(UnmanagedType.LPStr)] string config_string);
+        internal static extern int zbar_parse_config([MarshalAs(UnmanagedType.LPStr)] string config_string,
+            out int symbology, out int config, out int value);
+
+        /// <summary>
+        /// A static inline in zbar.h, not an export: parses the setting, then applies it.
+        /// </summary>
+        internal static int zbar_image_scanner_parse_config(IntPtr scanner, string config_string)
+        {
+            int symbology, config, value;
+            return zbar_parse_config(config_string, out symbology, out config, out value) != 0 ? 1 :
+                zbar_image_scanner_set_config(scanner, symbology, config, value);
+        }
         
         /// <summary>
         /// Returns the number of symbols found, zero when none are found, and a negative value on
