@@ -170,7 +170,7 @@ namespace Privavio.Ocr
 		/// holds the pointer.
 		/// </summary>
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		internal delegate bool Progress(Ocr ocr, 
+		internal delegate bool Progress(IntPtr ocr, 
 		                                int progress,
 		                                int wordCount);
 		
@@ -194,10 +194,11 @@ namespace Privavio.Ocr
 		internal static extern IntPtr GetImagelibVersions();
 		
 		/// <summary>
-		/// The Ocr argument is handed back unchanged to each progress callback.
+		/// The Ocr argument, a GCHandle of the component, is handed back unchanged to each progress
+		/// callback.
 		/// </summary>
 		[DllImport(OcrAPI.Ocr, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern bool Recognize(IntPtr api, Progress progress, Ocr ocr);
+		internal static extern bool Recognize(IntPtr api, Progress progress, IntPtr ocr);
 		
 		/// <summary>
 		/// String arguments are passed as byte arrays, so callers must supply an encoded,
