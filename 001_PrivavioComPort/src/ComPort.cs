@@ -436,18 +436,18 @@ namespace Privavio.ComPort
 		{
 			// Preallocated 1024-character buffer that FormatMessage fills in place. The returned
 			// len is the number of characters written, and 0 on failure gives an empty message.
-			string buffer = new string('\0', 1024);
+			System.Text.StringBuilder buffer = new System.Text.StringBuilder(1024);
 			uint len = KernelAPI.FormatMessage(
 				KernelAPI.FORMAT_MESSAGE_FROM_SYSTEM |
 				KernelAPI.FORMAT_MESSAGE_IGNORE_INSERTS |
 				KernelAPI.FORMAT_MESSAGE_ARGUMENT_ARRAY,
-				null, errorCode, 0, buffer, (uint)buffer.Length, null
+				null, errorCode, 0, buffer, (uint)buffer.Capacity, null
 			);
 			// Strips trailing control characters and periods so the text can be embedded in a
 			// sentence. For example, "Access is denied.\r\n" becomes "Access is denied".
 			while (len > 0 && ((byte)buffer[(int)len - 1] < 32 || buffer[(int)len - 1] == '.'))
 				len--;
-			return buffer.Substring(0, (int)len);
+			return buffer.ToString(0, (int)len);
 		}
 
 		/// <summary>
@@ -1661,7 +1661,7 @@ namespace Privavio.ComPort
 		/// Reads a single double word as signed 32-bit value from the communication device.
 		/// </summary>
 		/// <returns>32-bit signed value.</returns>
-		public int WriteInt32()
+		public int ReadInt32()
 		{
 			return (int)ReadUInt32();
 		}

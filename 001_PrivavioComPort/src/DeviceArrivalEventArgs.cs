@@ -22,6 +22,7 @@ namespace Privavio.ComPort
 		{
 			// Handlers receive the same string the raiser passed.
 			this.deviceName = deviceName;
+			Arrived = true;
 		}
 		
 		/// <summary>
@@ -36,6 +37,17 @@ namespace Privavio.ComPort
 			{
 				return deviceName;
 			}
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether this <see cref="DeviceArrivalEventArgs"/> is arrived.
+		/// </summary>
+		/// <value><c>true</c> if arrived; otherwise, <c>false</c>.</value>
+		public bool Arrived
+		{
+			get;
+			// Read-only after construction, so every handler sees the value the raiser chose.
+			private set;
 		}
 
 		/// <summary>

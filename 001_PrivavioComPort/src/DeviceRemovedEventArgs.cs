@@ -22,6 +22,7 @@ namespace Privavio.ComPort
 		{
 			// Handlers receive the same string the raiser passed.
 			this.deviceName = deviceName;
+			Removed = true;
 		}
 		
 		/// <summary>
@@ -38,6 +39,17 @@ namespace Privavio.ComPort
 			}
 		}
 		
+		/// <summary>
+		/// Gets a value indicating whether this <see cref="DeviceRemovedEventArgs"/> is removed.
+		/// </summary>
+		/// <value><c>true</c> if removed; otherwise, <c>false</c>.</value>
+		public bool Removed
+		{
+			get;
+			// Read-only after construction, so every handler sees the value the raiser chose.
+			private set;
+		}
+
 		/// <summary>
 		/// 	<para>Releases all resources used by this <see cref="DeviceRemovedEventArgs"/>.</para>
 		/// </summary>

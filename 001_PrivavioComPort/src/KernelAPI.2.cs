@@ -6,7 +6,7 @@ namespace Privavio.ComPort
 	/// <summary>
 	/// Kernel32.dll API declarations.
 	/// </summary>
-	public class KernelAPI
+	internal partial class KernelAPI
 	{
 		#region constants
 
@@ -246,24 +246,6 @@ namespace Privavio.ComPort
 			public uint hEvent;
 		}
 
-		/// <summary>
-		/// Contains information about a communications device.
-		/// </summary>
-		[StructLayout(LayoutKind.Sequential)]
-		public struct COMMCONFIG
-		{
-			/// <summary>
-			/// sizeof gives 4+2+2+28+4+4+4 = 48 bytes for this layout.
-			/// </summary>
-			public uint dwSize;
-			public ushort wVersion;
-			public ushort wReserved;
-			public DCB dcb;
-			public uint dwProviderSubType;
-			public uint dwProviderOffset;
-			public uint dwProviderSize;
-		}
-
 		#endregion
 
 		#region functions
@@ -307,7 +289,7 @@ namespace Privavio.ComPort
 			void *lpSource,
 			uint dwMessageId,
 			uint dwLanguageId,
-			string lpBuffer,
+			System.Text.StringBuilder lpBuffer,
 			uint nSize,
 			void *Arguments
 		);
@@ -351,7 +333,6 @@ namespace Privavio.ComPort
 			out uint lpEvtMask,
 			OVERLAPPED *lpOverlapped
 		);
-
 
 		[DllImport("kernel32.dll", SetLastError=true)]
 		public static unsafe extern bool ClearCommError(

@@ -23,6 +23,7 @@ namespace Privavio.ComPort
 		{
 			// The flags are stored as given; zero is accepted.
 			this.lineErrors = lineErrors;
+			Errors = lineErrors;
 		}
 		
 		/// <summary>
@@ -37,6 +38,19 @@ namespace Privavio.ComPort
 			{
 				return lineErrors;
 			}
+		}
+
+		/// <summary>
+		/// Gets the errors.
+		/// </summary>
+		/// <value>The errors.</value>
+		public LineErrors Errors
+		{
+			get;
+			// The private setter leaves Errors fixed once the constructor has run, so every handler
+			// attached to the same event reads the same flags and none can change what the next one
+			// sees.
+			private set;
 		}
 
 		/// <summary>

@@ -29,6 +29,7 @@ namespace Privavio.ComPort
 			// A null array is stored as is, and Value then returns null.
 			this.value = value;
 			this.waitForCompletion = waitForCompletion;
+			Bytes = value == null ? 0 : value.Length;
 		}
 
 		/// <summary>
@@ -57,6 +58,18 @@ namespace Privavio.ComPort
 			{
 				return waitForCompletion;
 			}
+		}
+
+		/// <summary>
+		/// Gets the bytes.
+		/// </summary>
+		/// <value>The bytes.</value>
+		public int Bytes
+		{
+			get;
+			// Read-only after construction, so the count cannot be altered between handlers of the same
+			// read or write event.
+			private set;
 		}
 
 		/// <summary>

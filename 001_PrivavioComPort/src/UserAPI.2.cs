@@ -6,7 +6,7 @@ namespace Privavio.ComPort
 	/// <summary>
 	/// User32.dll API declarations.
 	/// </summary>
-	public class UserAPI
+	internal partial class UserAPI
 	{
         // Dialog Constants
 
