@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Threading;
+using Privavio.ComPort;
+using Xunit;
+
+namespace Privavio.Tests
+{
+    using ComPort = Privavio.ComPort.ComPort;
+
+    [Collection("Ports")]
+    public class ComPortTests
+    {
+        [Fact]
+        public void WriteOnOneIsReadOnTheOtherWithRxChar()
+        {
+            var rxChar = new ManualResetEventSlim();
+            var read = new List<int>();
+            using (var com1 = Ports.Port("COM1"))
+            using (var com2 = Ports.Port("\\\\.\\COM2", p => { p.RxChar += (s, e) => rxChar.Set(); p.AfterRead += (s, e) => read.Add(e.Bytes); }))
+            {
+                com1.WriteString("hello\r");
+                Ports.Wait(rxChar);
+                Assert.Equal("hello\r", com2.ReadLine());
+                com1.WriteInt32(-2);
+                com1.WriteUInt16(0x1234);
+                Assert.Equal(-2, com2.ReadInt32());
+                Assert.Equal(0x1234, com2.ReadUInt16());
+                Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 4, 2 }, read);
+            }
+        }
+
+        [Fact]
+        public void LineSettingsMismatchAndBreakReachLineError()
+        {
+            var errors = new List<LineErrors>();
+            var lineError = new ManualResetEventSlim();
+            var brk = new ManualResetEventSlim();
+            using (var com1 = Ports.Port("COM1", p => { p.BaudRate = 19200; p.Parity = Parity.Even; p.DataBits = DataBits.Seven; }))
+            using (var com2 = Ports.Port("COM2", p => { p.LineError += (s, e) => { errors.Add(e.Errors); lineError.Set(); }; p.Break += (s, e) => brk.Set(); }))
+            {
+                com1.WriteString("x");
+                Ports.Wait(lineError);
+                Assert.Equal(LineErrors.RxFrame, errors[0]);
+                Assert.Equal(0, com2.InputCount);
+
+                com2.BaudRate = 19200;
+                com2.Parity = Parity.Even;
+                com2.DataBits = DataBits.Seven;
+                com1.WriteString("ok");
+                Assert.Equal("ok", com2.ReadString(2));
+
+                com1.SetBreak();
+                Ports.Wait(brk);
+                com2.CheckLineErrors();
+                Assert.Equal(LineErrors.Break, errors[errors.Count - 1]);
+            }
+        }
+
+        [Fact]
+        public void ModemLinesAreSeenOnTheOtherEnd()
+        {
+            var dsr = new ManualResetEventSlim();
+            var cts = new ManualResetEventSlim();
+            using (var com1 = Ports.Port("COM1"))
+            using (var com2 = Ports.Port("COM2", p => { p.DsrChange += (s, e) => dsr.Set(); p.CtsChange += (s, e) => cts.Set(); }))
+            {
+                Assert.Equal(ModemStatus.Cts | ModemStatus.Dsr | ModemStatus.Rlsd, com2.ModemStatus);
+                com1.ClearDtr();
+                Ports.Wait(dsr);
+                Assert.Equal(ModemStatus.Cts, com2.ModemStatus);
+                com1.ClearRts();
+                Ports.Wait(cts);
+                Assert.Equal((ModemStatus)0, com2.ModemStatus);
+                com1.SetDtr();
+                Assert.Equal(ModemStatus.Dsr | ModemStatus.Rlsd, com2.ModemStatus);
+            }
+        }
+
+        [Fact]
+        public void ReadTimeoutPurgeAndInputCount()
+        {
+            using (var com1 = Ports.Port("COM1"))
+            using (var com2 = Ports.Port("COM2", p => p.Timeouts.ReadConstant = 200))
+            {
+                com1.WriteString("abc");
+                Assert.Equal(3, com2.InputCount);
+                com2.PurgeInput();
+                Assert.Equal(0, com2.InputCount);
+                var e = Assert.Throws<ComException>(() => com2.ReadBytes(4));
+                Assert.Equal(0, e.ErrorCode);
+            }
+        }
+
+        [Fact]
+        public void MissingPortAndDeviceNameWhileOpenThrow()
+        {
+            var missing = new ComPort { DeviceName = "COM9" };
+            var e = Assert.Throws<ComException>(() => missing.Open());
+            Assert.Equal("The system cannot find the file specified", e.Message);
+            Assert.False(missing.Active);
+            Assert.Contains("COM1", missing.EnumComDevices());
+            using (var com1 = Ports.Port("COM1"))
+            {
+                Assert.Throws<ComException>(() => com1.DeviceName = "COM2");
+                Assert.Equal(5, Assert.Throws<ComException>(() => Ports.Port("COM1").Dispose()).ErrorCode);
+            }
+        }
+    }
+}
