@@ -34,6 +34,11 @@ namespace Privavio.ProtSuite
 		private int sendCount;
 		private int sendRetry;
 		private State state;
+		/// <summary>
+		/// Serialises the state machine, entered from the caller's thread (Send), the port's
+		/// notification thread and the timers' threads.
+		/// </summary>
+		private readonly object syncRoot = new object();
 
 		/// <summary>
 		///  Occurs when data was received.
@@ -211,17 +216,24 @@ namespace Privavio.ProtSuite
 		#region Methods
 		private void OnAcknowledgeTimer(object sender, ElapsedEventArgs args)
 		{
-			DoSend(false);
+			// A tick queued before the timer was stopped is dropped.
+			lock (syncRoot)
+				if (acknowledgeTimer.Enabled)
+					DoSend(false);
 		}
 
 		private void OnBlockTimer(object sender, ElapsedEventArgs args)
 		{
-			RepeatReceive();
+			lock (syncRoot)
+				if (blockTimer.Enabled)
+					RepeatReceive();
 		}
 
 		private void OnCharacterTimer(object sender, ElapsedEventArgs args)
 		{
-			RepeatReceive();
+			lock (syncRoot)
+				if (characterTimer.Enabled)
+					RepeatReceive();
 		}
 
 		/// <summary>
@@ -287,13 +299,9 @@ namespace Privavio.ProtSuite
 			dataToProcess.Clear();
 		}
 
-		private void ClearOutput()
-		{
-			comPort.PurgeOutput();
-		}
-
 		/// <summary>
-		/// Stops every timer and purges both directions; callers rely on this before retrying.
+		/// Stops every timer, lets the output drain (a DLE acknowledgement just written must reach
+		/// the partner) and purges the input; callers rely on this before retrying.
 		/// </summary>
 		private void Reset()
 		{
@@ -301,7 +309,7 @@ namespace Privavio.ProtSuite
 			blockTimer.Enabled = false;
 			characterTimer.Enabled = false;
 			onTxEmptyEnabled = false;
-			ClearOutput();
+			comPort.Flush();
 			ClearInput();
 			state = State.Idle;
 		}
@@ -310,280 +318,291 @@ namespace Privavio.ProtSuite
 		#region Event handlers
 		private void ComPortTxEmpty(object sender, EventArgs args)
 		{
-			if (onTxEmptyEnabled)
+			lock (syncRoot)
 			{
-				// Cleared first so only the first TxEmpty after a block write moves to
-				// SendRelease.
-				onTxEmptyEnabled = false;
-				acknowledgeTimer.Enabled = true;
-				state = State.SendRelease;
+				if (onTxEmptyEnabled)
+				{
+					// Cleared first so only the first TxEmpty after a block write moves to
+					// SendRelease.
+					onTxEmptyEnabled = false;
+					acknowledgeTimer.Enabled = true;
+					state = State.SendRelease;
+				}
 			}
 		}
 
 		private void ComPortLineError(object sender, Privavio.ComPort.LineErrorEventArgs args)
 		{
-			if (state == State.SendSetup || state == State.SendData || state == State.SendRelease)
+			lock (syncRoot)
 			{
-				DoSend(false);  // send error, try to resend
-			}
-			else
-			{
-				RepeatReceive();  // receive error, request repetition
+				if (state == State.SendSetup || state == State.SendData || state == State.SendRelease)
+				{
+					DoSend(false);  // send error, try to resend
+				}
+				else
+				{
+					RepeatReceive();  // receive error, request repetition
+				}
 			}
 		}
 
 		private void ComPortRxChar(object sender, EventArgs args)
 		{
-			characterTimer.Enabled = false;
-			// Starts from bytes left unprocessed by the previous call, copied so the stored buffer
-			// is not changed while parsing.
-			Buffer buffer = new Buffer(dataToProcess);
-			buffer.Append(comPort.ReadBytes(comPort.InputCount));
-			int i = 0;
-			bool finish = false;
-			while (!finish && (i < buffer.Length))
+			lock (syncRoot)
 			{
-				switch (state)
+				characterTimer.Enabled = false;
+				// Starts from bytes left unprocessed by the previous call, copied so the stored buffer
+				// is not changed while parsing.
+				Buffer buffer = new Buffer(dataToProcess);
+				buffer.Append(comPort.ReadBytes(comPort.InputCount));
+				int i = 0;
+				bool finish = false;
+				while (!finish && (i < buffer.Length))
 				{
-					case State.Idle:
-						switch (buffer[i])
-						{
-							case STX:
-								{
-									i++;
-									comPort.WriteByte(DLE);
-									state = State.ReceiveData;
-									receivedData.Clear();
-									characterTimer.Enabled = true;
-									blockTimer.Enabled = false;
-									break;
-								}
-							case NAK:
-								{
-									// Obsolete NAK data byte received, just ignore
-									i++;
-									break;
-								}
-							default:
-								{
-									// Waits one character timeout so the rest of the garbage
-									// arrives before the port is purged and NAK is sent.
-									System.Threading.Thread.Sleep(CharacterTimeout);
-									RepeatReceive();  // receive error, request repetition
-									buffer.Clear();
-									break;
-								}
-						}
-						break;
-					case State.ReceiveData:
-						{
-							characterTimer.Enabled = false;
-							// count data without doubled DLE characters
-							int characters = 0;
-							// Stops one byte short of the end, so a DLE as the last byte stays
-							// unread until its partner arrives and a lone DLE is never taken as
-							// data.
-							for (int j = i; j < (buffer.Length - 1); j++)
-							{
-								if (buffer[j] == DLE)
-								{
-									if (buffer[j + 1] != DLE)
-										break;
-									j++;
-								}
-								characters++;
-							}
-							// copy
-							int k = receivedData.Length;            // current end of received data
-							receivedData.Append(new byte[characters]);
-							int m = k;
-							for (int j = i; j < (buffer.Length - 1); )
-							{
-								if (buffer[j] == DLE)
-								{
-									if (buffer[j + 1] != DLE)
-										break;
-									j++;
-								}
-								receivedData[m++] = buffer[j++];
-							}
-							k = 0;								// flag for break
-							// Advances i over the same bytes copied above; when a single DLE is
-							// met, i is left on the byte after it, which must be ETX.
-							for (; i < (buffer.Length - 1); )
-							{
-								if (buffer[i] == DLE)
-								{
-									if (buffer[i + 1] != DLE)
-									{
-										state = State.ReceiveETX;
-										k = 1;						// flag for break
-										i++;							// point to next data byte
-										break;
-									}
-									i++;
-								}
-								i++;
-							}
-							if (k == 0)									// no break, so data is exhausted into receivedData
-							{
-								finish = true;
-							}
-							characterTimer.Enabled = true;
-						}
-						break;
-					case State.ReceiveETX:
-						{
-							characterTimer.Enabled = false;
-							if (buffer[i] == ETX)
-							{
-								// Without block check i stays on ETX, and the ReceiveBCC step
-								// consumes it in place of a BCC byte.
-								if (blockCheck)
-									i++;
-								state = State.ReceiveBCC;
-								characterTimer.Enabled = true;
-							}
-							else
-							{
-								RepeatReceive();  // receive error, wait for repetition
-								buffer.Clear();
-							}
-						}
-						break;
-					case State.ReceiveBCC:
-						{
-							characterTimer.Enabled = false;
-							bool isOk = true;
-							if (blockCheck)
-								isOk = (CalcBlockCheckData(receivedData.Value) ^ DLE ^ ETX) == buffer[i];
-							i++;                                // byte for BCC processed, skip to next one
-							if (isOk)
-							{
-								comPort.WriteByte(DLE);
-								state = State.Idle;
-								if (DataReceived != null)
-								{
-									DataReceived(this, new DataReceivedEventArgs(receivedData.Value));
-								}
-								receivedData.Clear();
-								receiveCount = 0;
-							}
-							else
-							{
-								RepeatReceive();  // receive error, wait for repetition
-								buffer.Clear();
-							}
-						}
-						break;
-					case State.SendSetup:
-						{
-							acknowledgeTimer.Enabled = false;
+					switch (state)
+					{
+						case State.Idle:
 							switch (buffer[i])
 							{
 								case STX:
 									{
-										// Both sides sent STX at once: the lower-priority side
-										// drops to Idle and answers the partner; the higher side
-										// ignores it and keeps waiting for DLE.
-										if (priority == Priority.Lower)
-										{
-											state = State.Idle;
-										}
-										else
-										{
-											buffer.Clear();
-											acknowledgeTimer.Enabled = true;
-										}
-										break;
-									}
-								case DLE:
-									{
 										i++;
-										state = State.SendData;
-										onTxEmptyEnabled = true;
-										comPort.WriteBytes(dataToSend.Value);
-										// Called directly so the acknowledge timer and SendRelease
-										// state are set even if the port raises no TxEmpty for
-										// this write.
-										ComPortTxEmpty(this, null);
-										break;
-									}
-								default:
-									{
-										DoSend(false);  // resend NAK
-										buffer.Clear();
-										break;
-									}
-							}
-							break;
-						}
-					case State.SendData:
-						{
-							if (buffer[i] == NAK)
-							{
-								DoSend(false);  // repeat
-								buffer.Clear();
-							}
-							else
-							{
-								Reset();
-								System.Threading.Thread.Sleep(CharacterTimeout);
-								DoSend(true);  // resend
-								buffer.Clear();
-							}
-							break;
-						}
-					case State.SendRelease:
-						{
-							acknowledgeTimer.Enabled = false;
-							switch (buffer[i])
-							{
-								case DLE:
-									{
-										i++;
-										state = State.Idle;
-										if (DataSent != null)
-										{
-											DataSent(this, EventArgs.Empty);
-										}
-										dataToSend.Clear();
+										comPort.WriteByte(DLE);
+										state = State.ReceiveData;
+										receivedData.Clear();
+										characterTimer.Enabled = true;
+										blockTimer.Enabled = false;
 										break;
 									}
 								case NAK:
 									{
-										DoSend(false);  // repeat
-										buffer.Clear();
+										// Obsolete NAK data byte received, just ignore
+										i++;
 										break;
 									}
 								default:
 									{
-										Reset();
+										// Waits one character timeout so the rest of the garbage
+										// arrives before the port is purged and NAK is sent.
 										System.Threading.Thread.Sleep(CharacterTimeout);
-										DoSend(true);  // resend
+										RepeatReceive();  // receive error, request repetition
 										buffer.Clear();
 										break;
 									}
 							}
 							break;
-						}
+						case State.ReceiveData:
+							{
+								characterTimer.Enabled = false;
+								// count data without doubled DLE characters
+								int characters = 0;
+								// Stops one byte short of the end, so a DLE as the last byte stays
+								// unread until its partner arrives and a lone DLE is never taken as
+								// data.
+								for (int j = i; j < (buffer.Length - 1); j++)
+								{
+									if (buffer[j] == DLE)
+									{
+										if (buffer[j + 1] != DLE)
+											break;
+										j++;
+									}
+									characters++;
+								}
+								// copy
+								int k = receivedData.Length;            // current end of received data
+								receivedData.Append(new byte[characters]);
+								int m = k;
+								for (int j = i; j < (buffer.Length - 1); )
+								{
+									if (buffer[j] == DLE)
+									{
+										if (buffer[j + 1] != DLE)
+											break;
+										j++;
+									}
+									receivedData[m++] = buffer[j++];
+								}
+								k = 0;								// flag for break
+								// Advances i over the same bytes copied above; when a single DLE is
+								// met, i is left on the byte after it, which must be ETX.
+								for (; i < (buffer.Length - 1); )
+								{
+									if (buffer[i] == DLE)
+									{
+										if (buffer[i + 1] != DLE)
+										{
+											state = State.ReceiveETX;
+											k = 1;						// flag for break
+											i++;							// point to next data byte
+											break;
+										}
+										i++;
+									}
+									i++;
+								}
+								if (k == 0)									// no break, so data is exhausted into receivedData
+								{
+									finish = true;
+								}
+								characterTimer.Enabled = true;
+							}
+							break;
+						case State.ReceiveETX:
+							{
+								characterTimer.Enabled = false;
+								if (buffer[i] == ETX)
+								{
+									// Without block check i stays on ETX, and the ReceiveBCC step
+									// consumes it in place of a BCC byte.
+									if (blockCheck)
+										i++;
+									state = State.ReceiveBCC;
+									characterTimer.Enabled = true;
+								}
+								else
+								{
+									RepeatReceive();  // receive error, wait for repetition
+									buffer.Clear();
+								}
+							}
+							break;
+						case State.ReceiveBCC:
+							{
+								characterTimer.Enabled = false;
+								bool isOk = true;
+								if (blockCheck)
+									isOk = (CalcBlockCheckData(receivedData.Value) ^ DLE ^ ETX) == buffer[i];
+								i++;                                // byte for BCC processed, skip to next one
+								if (isOk)
+								{
+									comPort.WriteByte(DLE);
+									state = State.Idle;
+									if (DataReceived != null)
+									{
+										DataReceived(this, new DataReceivedEventArgs(receivedData.Value));
+									}
+									receivedData.Clear();
+									receiveCount = 0;
+								}
+								else
+								{
+									RepeatReceive();  // receive error, wait for repetition
+									buffer.Clear();
+								}
+							}
+							break;
+						case State.SendSetup:
+							{
+								// The higher side keeps its acknowledge timer running through the
+								// partner's STX, so it repeats its own STX in time.
+								if (buffer[i] != STX || priority == Priority.Lower)
+									acknowledgeTimer.Enabled = false;
+								switch (buffer[i])
+								{
+									case STX:
+										{
+											// Both sides sent STX at once: the lower-priority side
+											// drops to Idle and answers the partner; the higher side
+											// ignores it and keeps waiting for DLE.
+											if (priority == Priority.Lower)
+											{
+												state = State.Idle;
+											}
+											else
+											{
+												buffer.Clear();
+											}
+											break;
+										}
+									case DLE:
+										{
+											i++;
+											state = State.SendData;
+											onTxEmptyEnabled = true;
+											comPort.WriteBytes(dataToSend.Value);
+											// Called directly so the acknowledge timer and SendRelease
+											// state are set even if the port raises no TxEmpty for
+											// this write.
+											ComPortTxEmpty(this, null);
+											break;
+										}
+									default:
+										{
+											DoSend(false);  // resend NAK
+											buffer.Clear();
+											break;
+										}
+								}
+								break;
+							}
+						case State.SendData:
+							{
+								if (buffer[i] == NAK)
+								{
+									DoSend(false);  // repeat
+									buffer.Clear();
+								}
+								else
+								{
+									Reset();
+									System.Threading.Thread.Sleep(CharacterTimeout);
+									DoSend(true);  // resend
+									buffer.Clear();
+								}
+								break;
+							}
+						case State.SendRelease:
+							{
+								acknowledgeTimer.Enabled = false;
+								switch (buffer[i])
+								{
+									case DLE:
+										{
+											i++;
+											state = State.Idle;
+											dataToSend.Clear();
+											if (DataSent != null)
+											{
+												DataSent(this, EventArgs.Empty);
+											}
+											break;
+										}
+									case NAK:
+										{
+											DoSend(false);  // repeat
+											buffer.Clear();
+											break;
+										}
+									default:
+										{
+											Reset();
+											System.Threading.Thread.Sleep(CharacterTimeout);
+											DoSend(true);  // resend
+											buffer.Clear();
+											break;
+										}
+								}
+								break;
+							}
+					}
 				}
-			}
-			// if in right (idle) state and exist data to send, send it
-			if (state == State.Idle && dataToSend.Length > 0)
-			{
-				DoSend(false);
-			}
-			// copy rest of the data to be processed later
-			if (buffer.Length > 0)
-			{
-				// The count passed is the whole buffer length; Copy clamps it to the bytes
-				// remaining after i, so the unprocessed tail is kept for the next RxChar call.
-				dataToProcess.Value = buffer.Copy(i, buffer.Value.Length);
-			}
-			else
-			{
-				dataToProcess.Clear();
+				// if in right (idle) state and exist data to send, send it
+				if (state == State.Idle && dataToSend.Length > 0)
+				{
+					DoSend(false);
+				}
+				// copy rest of the data to be processed later
+				if (buffer.Length > 0)
+				{
+					// The count passed is the whole buffer length; Copy clamps it to the bytes
+					// remaining after i, so the unprocessed tail is kept for the next RxChar call.
+					dataToProcess.Value = buffer.Copy(i, buffer.Value.Length);
+				}
+				else
+				{
+					dataToProcess.Clear();
+				}
 			}
 		}
 		#endregion
@@ -598,6 +617,9 @@ namespace Privavio.ProtSuite
 			{
 				DoError(Privavio.ProtSuite.Error.Receive);
 				receiveCount = 0;
+				// A telegram that yielded to the partner's block goes out now.
+				if (dataToSend.Length > 0)
+					DoSend(false);
 			}
 			else
 			{
@@ -631,58 +653,61 @@ namespace Privavio.ProtSuite
 
 		public void Send(byte[] data)
 		{
-			if (comPort == null)
+			lock (syncRoot)
 			{
-				DoError(Privavio.ProtSuite.Error.ComPortMissing);
-				return;
-			}
-
-			// Only one block may be in transit; dataToSend is replaced below.
-			if (state != State.Idle)
-			{
-				DoError(Privavio.ProtSuite.Error.Busy);
-				return;
-			}
-
-			Reset();
-
-			int dles = 0;
-			for (int i = 0; i < data.Length; i++)
-			{
-				if (data[i] == DLE)
+				if (comPort == null)
 				{
-					dles++;
+					DoError(Privavio.ProtSuite.Error.ComPortMissing);
+					return;
 				}
-			}
-			// Each DLE in the data is sent twice, then DLE ETX closes the block; BCC adds one more
-			// byte. Example: 3 bytes with one DLE and BCC give 3+1+2+1 = 7.
-			int length = data.Length + dles + 2;
-			if (blockCheck)
-				length++;
-			dataToSend = new Buffer(length);
-			int k = 0;
-			for (int j = 0; j < data.Length; j++)
-			{
-				byte b = data[j];
-				dataToSend[k++] = b;
-				if (b == DLE)
+
+				// Only one block may be in transit; dataToSend is replaced below.
+				if (state != State.Idle)
 				{
+					DoError(Privavio.ProtSuite.Error.Busy);
+					return;
+				}
+
+				Reset();
+
+				int dles = 0;
+				for (int i = 0; i < data.Length; i++)
+				{
+					if (data[i] == DLE)
+					{
+						dles++;
+					}
+				}
+				// Each DLE in the data is sent twice, then DLE ETX closes the block; BCC adds one more
+				// byte. Example: 3 bytes with one DLE and BCC give 3+1+2+1 = 7.
+				int length = data.Length + dles + 2;
+				if (blockCheck)
+					length++;
+				dataToSend = new Buffer(length);
+				int k = 0;
+				for (int j = 0; j < data.Length; j++)
+				{
+					byte b = data[j];
 					dataToSend[k++] = b;
+					if (b == DLE)
+					{
+						dataToSend[k++] = b;
+					}
 				}
-			}
-			dataToSend[k++] = DLE;
-			dataToSend[k++] = ETX;
-			if (blockCheck)
-			{
-				dataToSend[k] = 0;
-				// The BCC slot is zeroed first so XOR over the whole buffer covers only data,
-				// doubled DLEs, DLE and ETX. Example: data {0x10} gives 0x10^0x10^0x10^0x03 =
-				// 0x13.
-				dataToSend[k] = CalcBlockCheck(dataToSend.Value);
-			}
+				dataToSend[k++] = DLE;
+				dataToSend[k++] = ETX;
+				if (blockCheck)
+				{
+					dataToSend[k] = 0;
+					// The BCC slot is zeroed first so XOR over the whole buffer covers only data,
+					// doubled DLEs, DLE and ETX. Example: data {0x10} gives 0x10^0x10^0x10^0x03 =
+					// 0x13.
+					dataToSend[k] = CalcBlockCheck(dataToSend.Value);
+				}
 
-			sendCount = 0;
-			DoSend(false);
+				sendCount = 0;
+				DoSend(false);
+			}
 		}
 	}
 
