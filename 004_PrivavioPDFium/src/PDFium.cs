@@ -937,7 +937,7 @@ namespace Privavio.PDFium
             IntPtr document,
             Int32 index,
             IntPtr buffer,
-            ref UInt32 buflen);
+            ref Int64 buflen);
         #endregion
 
 

@@ -261,13 +261,13 @@ namespace Privavio.PDFium
 							case Action.GotoRemote:
 							case Action.Launch:
 								{
-									var length = (int)PdfDoc.FPDFAction_GetFilePath(document, IntPtr.Zero, 0);
+									var length = (int)PdfDoc.FPDFAction_GetFilePath(action, IntPtr.Zero, 0);
 									if (length >= 1)
 									{
 										var buffer = Marshal.AllocHGlobal(length);
 										try
 										{
-											PdfDoc.FPDFAction_GetFilePath(document, buffer, (uint)length);
+											PdfDoc.FPDFAction_GetFilePath(action, buffer, (uint)length);
 											results[i].ActionPath = System.Text.Encoding.ASCII.GetString(IntPtrToBytes(buffer, (uint)length - 1));
 										}
 										finally
@@ -311,7 +311,7 @@ namespace Privavio.PDFium
 		{
 			var charCount = PdfText.FPDFText_CountChars(textPage);
 
-			if (startIndex + count > charCount)
+			if (count > charCount - startIndex)
 			{
 				count = charCount - startIndex;
 			}
@@ -877,7 +877,7 @@ namespace Privavio.PDFium
 
 		private void Tick(object sender, EventArgs e)
 		{
-			timerCallback(timerIndex);
+			timerCallback(timerID);
 		}
 
 		private PdfFormFill.FPDF_FORMFILLINFO.FFI_InvalidateDelegate invalidateDelegate;
@@ -1003,7 +1003,7 @@ namespace Privavio.PDFium
 			{
 				if (formHandle != IntPtr.Zero)
 				{
-					PdfFormFill.FORM_DoDocumentAAction(formHandle, (int)PdfFormFill.FPDFDOC_AACTION.FPDFDOC_AACTION_WC);
+					PdfFormFill.FORM_DoDocumentAAction(formHandle, PdfFormFill.FPDFDOC_AACTION_WC);
 				}
 				PdfView.FPDF_CloseDocument(document);
 				document = IntPtr.Zero;
@@ -2006,7 +2006,7 @@ namespace Privavio.PDFium
 		{
 			Check(index >= 0 && index < DestinationCount, "Incorrect index");
 			var name = string.Empty;
-			uint size = 0;
+			long size = 0;
 			var handle = PdfView.FPDF_GetNamedDest(document, index, IntPtr.Zero, ref size);
 			if (handle != IntPtr.Zero)
 			{
@@ -2016,7 +2016,7 @@ namespace Privavio.PDFium
 					try
 					{
 						PdfView.FPDF_GetNamedDest(document, index, buffer, ref size);
-						name = IntPtrToString(buffer, size / 2 - 1);
+						name = IntPtrToString(buffer, (uint)size / 2 - 1);
 					}
 					finally
 					{
@@ -2659,7 +2659,7 @@ namespace Privavio.PDFium
 			Check(true, "Cannot retrieve annotation");
 			try
 			{
-				return (PdfFormFieldFlag)(PdfAnnot.FPDFAnnot_GetFormFieldFlags(form, page, handle));
+				return (PdfFormFieldFlag)(PdfAnnot.FPDFAnnot_GetFormFieldFlags(form, handle));
 			}
 			finally
 			{

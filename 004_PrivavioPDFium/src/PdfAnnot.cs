@@ -249,7 +249,7 @@ namespace Privavio.PDFium
         /// holds for the other form-field calls below.
         /// </summary>
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int FPDFAnnot_GetFormFieldFlags(System.IntPtr handle, System.IntPtr page, System.IntPtr annot);
+        public static extern int FPDFAnnot_GetFormFieldFlags(System.IntPtr handle, System.IntPtr annot);
 
         /// <summary>
         /// page_x and page_y are in page coordinates, not screen pixels. A zero result means no

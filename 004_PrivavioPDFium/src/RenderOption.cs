@@ -6,6 +6,7 @@ namespace Privavio.PDFium {
     /// </summary>
     [Flags]
     public enum RenderOption {
+        Default = 0,
         Annotations = 0x01,
         Lcd = 0x02,
         NoNativeText = 0x04,

@@ -6,6 +6,7 @@ namespace Privavio.PDFium {
     /// </summary>
     [Flags]
     public enum SearchOption {
+        NoExactMatch = 0,
         CaseSensitive = 0x1,
         WholeWord = 0x2,
         Consecutive = 0x4,

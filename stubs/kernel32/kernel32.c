@@ -4,14 +4,17 @@
  * ports joined by a null-modem cable inside this process. The ports present are the entries
  * named COMn in the folder that PRIVAVIO_PORTS names; COM1 is joined to COM2, COM3 to COM4, ...
  * Handles are 32-bit, errors are reported through errno, as Mono reads them for SetLastError.
+ * Privavio.PDFium maps its kernel32 calls here too: RtlMoveMemory and the library loader.
  */
 #include <dirent.h>
+#include <dlfcn.h>
 #include <errno.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include <sys/stat.h>
 #include <time.h>
 
@@ -719,4 +722,35 @@ DWORD FormatMessage(DWORD flags, const void *source, DWORD id, DWORD language, c
         }
     errno = ERROR_MR_MID_NOT_FOUND;
     return 0;
+}
+
+void RtlMoveMemory(void *destination, const void *source, size_t length)
+{
+    memmove(destination, source, length);
+}
+
+/* Resolves a Windows library name as Mono does: the name itself, then lib<name>.so without
+ * ".dll"; a library already loaded is found by its name. */
+void *LoadLibrary(const char *name)
+{
+    char so[4096];
+    size_t n = strlen(name);
+    void *library = dlopen(name, RTLD_LAZY);
+    if (!library && n > 4 && strcasecmp(name + n - 4, ".dll") == 0) {
+        snprintf(so, sizeof so, "lib%.*s.so", (int)(n - 4), name);
+        library = dlopen(so, RTLD_LAZY);
+    }
+    if (!library)
+        errno = ERROR_FILE_NOT_FOUND;
+    return library;
+}
+
+void *GetProcAddress(void *library, const char *name)
+{
+    return dlsym(library, name);
+}
+
+BOOL FreeLibrary(void *library)
+{
+    return dlclose(library) == 0 ? 1 : fail(ERROR_INVALID_HANDLE);
 }
