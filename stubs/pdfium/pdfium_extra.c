@@ -27,43 +27,74 @@ unsigned int FPDFText_GetCharcode(void *text_page, int index)
     return get_unicode(text_page, index);
 }
 
-/* The image object's bitmap: its size, bits per pixel, stride and pixels (copied when data is
- * given). Returns 0 when the object has no bitmap. */
-static int image_bitmap(void *page_object, int *height, int *width, int *bpp, int *stride, void *data)
+/* The image object's bitmap, which the caller destroys, with its size, stride and format
+ * (1 gray, 2 BGR, 3 BGRx, 4 BGRA). */
+static FPDF_BITMAP image_bitmap(void *page_object, int *height, int *width, int *stride, int *format)
 {
     FPDF_BITMAP (*get_bitmap)(void *) = pdfium("FPDFImageObj_GetBitmap");
-    int (*get)(FPDF_BITMAP);
+    int (*get_width)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetWidth");
+    int (*get_height)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetHeight");
+    int (*get_stride)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetStride");
+    int (*get_format)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetFormat");
     FPDF_BITMAP bitmap = get_bitmap(page_object);
+    if (bitmap) {
+        *width = get_width(bitmap);
+        *height = get_height(bitmap);
+        *stride = get_stride(bitmap);
+        *format = get_format(bitmap);
+    }
+    return bitmap;
+}
+
+static unsigned char *pixels(FPDF_BITMAP bitmap)
+{
+    unsigned char *(*get_buffer)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetBuffer");
+    return get_buffer(bitmap);
+}
+
+static void destroy(FPDF_BITMAP bitmap)
+{
+    void (*destroy_bitmap)(FPDF_BITMAP) = pdfium("FPDFBitmap_Destroy");
+    destroy_bitmap(bitmap);
+}
+
+/* The image's pixels as pdfium decodes them, stride times height bytes. */
+int FPDFPageObj_GetImage(void *page_object, int *pixel_height, int *pixel_width, unsigned int *size, void *data)
+{
+    int stride, format;
+    FPDF_BITMAP bitmap = image_bitmap(page_object, pixel_height, pixel_width, &stride, &format);
     if (!bitmap)
         return 0;
-    get = pdfium("FPDFBitmap_GetWidth");
-    *width = get(bitmap);
-    get = pdfium("FPDFBitmap_GetHeight");
-    *height = get(bitmap);
-    get = pdfium("FPDFBitmap_GetStride");
-    *stride = get(bitmap);
-    get = pdfium("FPDFBitmap_GetFormat");
-    int format = get(bitmap);  /* 1 gray, 2 BGR, 3 BGRx, 4 BGRA */
-    *bpp = format == 1 ? 8 : format == 2 ? 24 : 32;
-    if (data) {
-        void *(*get_buffer)(FPDF_BITMAP) = pdfium("FPDFBitmap_GetBuffer");
-        memcpy(data, get_buffer(bitmap), (size_t)*stride * *height);
-    }
-    void (*destroy)(FPDF_BITMAP) = pdfium("FPDFBitmap_Destroy");
+    *size = (unsigned int)(stride * *pixel_height);
+    if (data)
+        memcpy(data, pixels(bitmap), *size);
     destroy(bitmap);
     return 1;
 }
 
-int FPDFPageObj_GetImage(void *page_object, int *pixel_height, int *pixel_width, unsigned int *size, void *data)
-{
-    int bpp, stride;
-    if (!image_bitmap(page_object, pixel_height, pixel_width, &bpp, &stride, data))
-        return 0;
-    *size = (unsigned int)(stride * *pixel_height);
-    return 1;
-}
-
+/* The image as a 32-bit BGRA device-independent bitmap, opaque unless pdfium's has alpha. */
 int FPDFPageObj_GetDIB(void *page_object, int *height, int *width, int *bpp, int *scan_line_size, void *data)
 {
-    return image_bitmap(page_object, height, width, bpp, scan_line_size, data);
+    int stride, format;
+    FPDF_BITMAP bitmap = image_bitmap(page_object, height, width, &stride, &format);
+    if (!bitmap)
+        return 0;
+    *bpp = 32;
+    *scan_line_size = *width * 4;
+    if (data) {
+        const unsigned char *from = pixels(bitmap);
+        unsigned char *to = data;
+        int step = format == 1 ? 1 : format == 2 ? 3 : 4;
+        for (int y = 0; y < *height; y++)
+            for (int x = 0; x < *width; x++) {
+                const unsigned char *p = from + y * stride + x * step;
+                unsigned char *q = to + y * *scan_line_size + x * 4;
+                q[0] = p[0];
+                q[1] = step == 1 ? p[0] : p[1];
+                q[2] = step == 1 ? p[0] : p[2];
+                q[3] = format == 4 ? p[3] : 0xFF;
+            }
+    }
+    destroy(bitmap);
+    return 1;
 }
