@@ -72,7 +72,7 @@ namespace Privavio.Tests
             }
         }
 
-        static bool Ink(Bitmap bitmap, Rectangle area)
+        internal static bool Ink(Bitmap bitmap, Rectangle area)
         {
             for (int i = area.Left; i < area.Right; i++)
                 for (int j = area.Top; j < area.Bottom; j++)
@@ -83,14 +83,14 @@ namespace Privavio.Tests
     
         /// <summary>
         /// Two pages with bookmarks, a named destination, page labels, viewer preferences, a text
-        /// field, a URI and a Launch link, a web address in the text and document information.
+        /// fields, a URI and a Launch link, a web address in the text and document information.
         /// </summary>
-        static readonly byte[] Structured = MiniPdf.Build("/Root 1 0 R /Info 14 0 R",
+        internal static readonly byte[] Structured = MiniPdf.Build("/Root 1 0 R /Info 14 0 R",
             "<< /Type /Catalog /Pages 2 0 R /Outlines 5 0 R /PageMode /UseOutlines /Names << /Dests 8 0 R >> " +
                 "/PageLabels << /Nums [0 << /S /r >>] >> /ViewerPreferences << /Duplex /DuplexFlipLongEdge >> " +
-                "/AcroForm << /Fields [10 0 R] /DA (/Helv 12 Tf 0 g) /DR << /Font << /Helv 12 0 R >> >> >> >>",
+                "/AcroForm << /Fields [10 0 R 15 0 R] /DA (/Helv 12 Tf 0 g) /DR << /Font << /Helv 12 0 R >> >> >> >>",
             "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
-            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 200] /Annots [10 0 R 9 0 R 11 0 R] /Contents 13 0 R /Resources << /Font << /F1 12 0 R >> >> >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 200] /Annots [10 0 R 15 0 R 9 0 R 11 0 R] /Contents 13 0 R /Resources << /Font << /F1 12 0 R >> >> >>",
             "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 200] >>",
             "<< /Type /Outlines /First 6 0 R /Last 6 0 R /Count 2 >>",
             "<< /Title (Chapter 1) /Parent 5 0 R /Dest [3 0 R /XYZ 0 200 0] /First 7 0 R /Last 7 0 R /Count 1 >>",
@@ -101,7 +101,8 @@ namespace Privavio.Tests
             "<< /Type /Annot /Subtype /Link /Rect [70 10 120 30] /A << /S /Launch /F (notes.txt) >> >>",
             "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
             MiniPdf.Stream("BT /F1 12 Tf 10 60 Td (See https://privavio.example/docs now) Tj ET"),
-            "<< /Author (Ada) /Title (Privavio test) /CreationDate (D:20240102030405+01'00') >>");
+            "<< /Author (Ada) /Title (Privavio test) /CreationDate (D:20240102030405+01'00') >>",
+            "<< /Type /Annot /Subtype /Widget /FT /Tx /T (city) /V (Rome) /Rect [10 140 190 170] /P 3 0 R /DA (/Helv 12 Tf 0 g) /F 4 >>");
 
         [Fact]
         public void DocumentStructureIsRead()
@@ -154,7 +155,7 @@ namespace Privavio.Tests
             using (pdf)
             {
                 pdf.LoadDocument(Structured);
-                Assert.Equal(3, pdf.FormFieldCount);
+                Assert.Equal(4, pdf.FormFieldCount);
                 Assert.Equal("Ann", pdf.GetFormField(0));
                 Assert.Equal(PdfFormFieldFlag.Required, pdf.GetFormFieldFlags(0));
                 pdf.SetFormField(0, "Bob");

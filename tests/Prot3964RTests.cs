@@ -132,10 +132,11 @@ namespace Privavio.Tests
         [Fact]
         public void BothEndsSendingAtOnceAreResolvedByPriority()
         {
-            // COM2's notifications wait until it has sent too, so both STX cross on the cable.
+            // COM2's notifications wait until it has sent too, so both STX cross on the cable; the
+            // partners' acknowledge timers differ, as two clocks do.
             var gate = new ManualResetEventSlim();
             using (var a = new End("COM1", p => p.Priority = Priority.Higher))
-            using (var b = new End("COM2", null, p => p.RxChar += (s, e) => gate.Wait()))
+            using (var b = new End("COM2", p => p.AcknowledgeTimout = 500, p => p.RxChar += (s, e) => gate.Wait()))
             {
                 byte[] fromA = { 0xA1, 0xA2 }, fromB = { 0xB1, DLE };
                 a.Prot.Send(fromA);

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Presses OK on the components' trial notices, as a user would, for as long as it runs.
 while true; do
-  for w in $(xdotool search --name 'OBR.NET|Prot3964R' 2>/dev/null); do
+  for w in $(xdotool search --onlyvisible --name 'OBR.NET|Prot3964R' 2>/dev/null); do
     xdotool windowfocus "$w" key --window "$w" Return 2>/dev/null
   done
   sleep 0.3

@@ -1204,6 +1204,11 @@ namespace Privavio.PDFium
 					{
 						ReloadPage();
 					}
+					// The viewers joined to this document follow its page.
+					for (var i = 0; i < viewers.Count; i++)
+					{
+						viewers[i].PageNumber = value;
+					}
 				}
 			}
 		}

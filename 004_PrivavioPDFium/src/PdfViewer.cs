@@ -1542,7 +1542,7 @@ namespace Privavio.PDFium
 		[Bindable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
-		public override String Text { get; set; }
+		public override String Text { get; set; } = String.Empty;
 
 		/// <summary>
 		/// Not supported event.
@@ -1743,8 +1743,8 @@ namespace Privavio.PDFium
 					|| (keys == Keys.Home) || (keys == Keys.End)
 					|| (keys == Keys.Tab) || (keys == Keys.Delete))
 				{
-					PdfFormFill.FORM_OnKeyDown(FormHandle, Page, (Int32)keyData, EncodeShiftState(Control.ModifierKeys, MouseButtons.None));
-					PdfFormFill.FORM_OnKeyUp(FormHandle, Page, (Int32)keyData, EncodeShiftState(Control.ModifierKeys, MouseButtons.None));
+					PdfFormFill.FORM_OnKeyDown(FormHandle, Page, (Int32)(keyData & Keys.KeyCode), EncodeShiftState(Control.ModifierKeys, MouseButtons.None));
+					PdfFormFill.FORM_OnKeyUp(FormHandle, Page, (Int32)(keyData & Keys.KeyCode), EncodeShiftState(Control.ModifierKeys, MouseButtons.None));
 					// Returning true consumes the key, so Tab and the arrow keys act inside the
 					// form instead of moving WinForms focus.
 					return true;
