@@ -3,6 +3,8 @@
 while true; do
   for w in $(xdotool search --onlyvisible --name 'OBR.NET|Prot3964R' 2>/dev/null); do
     xdotool windowfocus "$w" key --window "$w" Return 2>/dev/null
+    # The notice closes on the key press; the release is sent again so that no key stays down.
+    xdotool keyup Return 2>/dev/null
   done
   sleep 0.3
 done

@@ -3,7 +3,7 @@
 set -e
 cd "$(dirname "$0")/.."
 if [ "$1" != --inside ]; then
-  pkgs="mono-complete xvfb xauth xdotool libgdiplus libzbar0 qrencode zint fonts-dejavu-core gcc make libtesseract-dev tesseract-ocr-eng"
+  pkgs="mono-complete xvfb xauth xdotool libgdiplus libzbar0 qrencode zint fonts-dejavu-core gcc make libx11-dev libtesseract-dev tesseract-ocr-eng"
   missing=$(for p in $pkgs; do dpkg -s "$p" >/dev/null 2>&1 || echo "$p"; done)
   if [ -n "$missing" ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null

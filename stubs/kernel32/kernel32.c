@@ -5,6 +5,11 @@
  * named COMn in the folder that PRIVAVIO_PORTS names; COM1 is joined to COM2, COM3 to COM4, ...
  * Handles are 32-bit, errors are reported through errno, as Mono reads them for SetLastError.
  * Privavio.PDFium maps its kernel32 calls here too: RtlMoveMemory and the library loader.
+ * No driver dialog exists here: CommConfigDialog answers as if OK were pressed with nothing
+ * changed. Default configurations set with SetDefaultCommConfig are kept for the process.
+ * It also stands in for user32's device notification: a registered window is posted
+ * WM_DEVICECHANGE, as an X ClientMessage that Mono's X11 driver turns into a window message,
+ * when a COMn entry appears in the ports folder or goes away.
  */
 #include <dirent.h>
 #include <dlfcn.h>
@@ -15,8 +20,11 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <sys/mman.h>
 #include <sys/stat.h>
 #include <time.h>
+#include <unistd.h>
+#include <X11/Xlib.h>
 
 typedef uint32_t DWORD;
 typedef int BOOL;
@@ -29,6 +37,7 @@ typedef int BOOL;
 #define ERROR_IO_INCOMPLETE 996
 #define ERROR_IO_PENDING 997
 #define ERROR_MR_MID_NOT_FOUND 317
+#define ERROR_INSUFFICIENT_BUFFER 122
 
 #define EV_RXCHAR 0x0001
 #define EV_RXFLAG 0x0002
@@ -79,6 +88,14 @@ typedef struct {
 } COMSTAT;
 
 typedef struct {
+    DWORD dwSize;
+    uint16_t wVersion, wReserved;
+    DCB dcb;
+    DWORD dwProviderSubType, dwProviderOffset, dwProviderSize;
+    uint16_t wcProviderData[1];
+} COMMCONFIG;
+
+typedef struct {
     uintptr_t Internal, InternalHigh;
     DWORD Offset, OffsetHigh;
     DWORD hEvent;
@@ -115,6 +132,8 @@ typedef struct {
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
 static Port ports[MAX_PORTS + 1];
+static DCB defaults[MAX_PORTS + 1];
+static int has_default[MAX_PORTS + 1];
 static Event events[MAX_EVENTS];
 
 static BOOL fail(int code)
@@ -328,7 +347,7 @@ DWORD CreateFile(const char *name, DWORD access, DWORD share, void *security, DW
     }
     memset(port, 0, sizeof *port);
     port->open = 1;
-    port->dcb = default_dcb();
+    port->dcb = has_default[n] ? defaults[n] : default_dcb();
     port->queue_size = 4096;
     port->queue = malloc(port->queue_size);
     apply_dcb_lines(port);
@@ -753,4 +772,154 @@ void *GetProcAddress(void *library, const char *name)
 BOOL FreeLibrary(void *library)
 {
     return dlclose(library) == 0 ? 1 : fail(ERROR_INVALID_HANDLE);
+}
+
+BOOL GetDefaultCommConfig(const char *name, COMMCONFIG *config, DWORD *size)
+{
+    int n = port_number(name);
+    if (!n || !port_present(n))
+        return fail(ERROR_FILE_NOT_FOUND);
+    if (*size < sizeof(COMMCONFIG)) {
+        *size = sizeof(COMMCONFIG);
+        return fail(ERROR_INSUFFICIENT_BUFFER);
+    }
+    pthread_mutex_lock(&lock);
+    memset(config, 0, sizeof *config);
+    config->dwSize = sizeof(COMMCONFIG);
+    config->wVersion = 1;
+    config->dcb = has_default[n] ? defaults[n] : default_dcb();
+    pthread_mutex_unlock(&lock);
+    *size = sizeof(COMMCONFIG);
+    return 1;
+}
+
+BOOL SetDefaultCommConfig(const char *name, COMMCONFIG *config, DWORD size)
+{
+    int n = port_number(name);
+    if (!n || !port_present(n))
+        return fail(ERROR_FILE_NOT_FOUND);
+    if (size < sizeof(COMMCONFIG) - sizeof config->wcProviderData)
+        return fail(ERROR_INSUFFICIENT_BUFFER);
+    pthread_mutex_lock(&lock);
+    defaults[n] = config->dcb;
+    has_default[n] = 1;
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+BOOL CommConfigDialog(const char *name, DWORD window, COMMCONFIG *config)
+{
+    int n = port_number(name);
+    return n && port_present(n) ? 1 : fail(ERROR_FILE_NOT_FOUND);
+}
+
+#define WM_DEVICECHANGE 0x0219
+#define DBT_DEVICEARRIVAL 0x8000
+#define DBT_DEVICEREMOVECOMPLETE 0x8004
+#define DBT_DEVTYP_PORT 3
+
+/* DEV_BROADCAST_PORT as the Unicode window reads it: the name has room for 255 UTF-16 units. */
+typedef struct {
+    DWORD dbcp_size, dbcp_devicetype, dbcp_reserved;
+    uint16_t dbcp_name[255];
+} DEV_BROADCAST_PORT;
+
+typedef struct {
+    Window window;
+    volatile int stop;
+    pthread_t thread;
+} Notification;
+
+/* The ports present, as a bit a port. */
+static uint64_t present_ports(void)
+{
+    uint64_t present = 0;
+    for (int n = 1; n <= MAX_PORTS; n++)
+        if (port_present(n))
+            present |= (uint64_t)1 << (n - 1);
+    return present;
+}
+
+/* A ClientMessage carries 32-bit items, so the broadcasts the window reads later live below 2 GiB:
+ * a ring of them, each long read before it comes round again. */
+#define BROADCASTS 128
+static DEV_BROADCAST_PORT *broadcasts;
+static int next_broadcast;
+
+static DEV_BROADCAST_PORT *new_broadcast(void)
+{
+    for (uintptr_t hint = 0x10000000; !broadcasts && hint < 0x80000000; hint += 0x10000000) {
+        void *p = mmap((void *)hint, BROADCASTS * sizeof *broadcasts, PROT_READ | PROT_WRITE,
+                       MAP_PRIVATE | MAP_ANONYMOUS, -1, 0);
+        if (p != MAP_FAILED && (uintptr_t)p + BROADCASTS * sizeof *broadcasts <= 0x80000000)
+            broadcasts = p;
+        else if (p != MAP_FAILED)
+            munmap(p, BROADCASTS * sizeof *broadcasts);
+    }
+    DEV_BROADCAST_PORT *port = &broadcasts[next_broadcast++ % BROADCASTS];
+    memset(port, 0, sizeof *port);
+    return port;
+}
+
+static void post(Display *display, Atom atom, Window window, DWORD event, int n)
+{
+    DEV_BROADCAST_PORT *port = new_broadcast();
+    char name[16];
+    port->dbcp_size = sizeof *port;
+    port->dbcp_devicetype = DBT_DEVTYP_PORT;
+    snprintf(name, sizeof name, "COM%d", n);
+    for (int i = 0; name[i]; i++)
+        port->dbcp_name[i] = (uint8_t)name[i];
+    XEvent message = { 0 };
+    message.xclient.type = ClientMessage;
+    message.xclient.window = window;
+    message.xclient.message_type = atom;
+    message.xclient.format = 32;
+    message.xclient.data.l[0] = (long)window;
+    message.xclient.data.l[1] = WM_DEVICECHANGE;
+    message.xclient.data.l[2] = event;
+    message.xclient.data.l[3] = (long)(intptr_t)port;
+    XSendEvent(display, window, False, NoEventMask, &message);
+    XFlush(display);
+}
+
+static void *watch(void *arg)
+{
+    Notification *notification = arg;
+    Display *display = XOpenDisplay(NULL);
+    if (!display)
+        return NULL;
+    Atom atom = XInternAtom(display, "_SWF_PostMessageAtom", False);
+    uint64_t known = present_ports();
+    while (!notification->stop) {
+        usleep(100000);
+        uint64_t now = present_ports();
+        for (int n = 1; n <= MAX_PORTS; n++) {
+            uint64_t bit = (uint64_t)1 << (n - 1);
+            if ((now ^ known) & bit)
+                post(display, atom, notification->window, now & bit ? DBT_DEVICEARRIVAL : DBT_DEVICEREMOVECOMPLETE, n);
+        }
+        known = now;
+    }
+    XCloseDisplay(display);
+    return NULL;
+}
+
+void *RegisterDeviceNotification(void *recipient, void *filter, DWORD flags)
+{
+    Notification *notification = calloc(1, sizeof *notification);
+    notification->window = (Window)(intptr_t)recipient;
+    pthread_create(&notification->thread, NULL, watch, notification);
+    return notification;
+}
+
+BOOL UnregisterDeviceNotification(void *handle)
+{
+    Notification *notification = handle;
+    if (!notification)
+        return fail(ERROR_INVALID_HANDLE);
+    notification->stop = 1;
+    pthread_join(notification->thread, NULL);
+    free(notification);
+    return 1;
 }
