@@ -390,17 +390,6 @@ BOOL CloseHandle(DWORD handle)
     return e || port ? 1 : fail(ERROR_INVALID_HANDLE);
 }
 
-BOOL SetEvent(DWORD handle)
-{
-    pthread_mutex_lock(&lock);
-    Event *e = event_of(handle);
-    if (e)
-        e->signaled = 1;
-    pthread_cond_broadcast(&changed);
-    pthread_mutex_unlock(&lock);
-    return e ? 1 : fail(ERROR_INVALID_HANDLE);
-}
-
 BOOL ResetEvent(DWORD handle)
 {
     pthread_mutex_lock(&lock);
@@ -714,11 +703,6 @@ DWORD QueryDosDevice(const char *name, char *target, DWORD max)
 void SetLastError(DWORD code)
 {
     errno = code;
-}
-
-DWORD GetLastError(void)
-{
-    return errno;
 }
 
 /* The system's text for the codes this stand-in sets. */
