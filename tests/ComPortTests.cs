@@ -105,5 +105,55 @@ namespace Privavio.Tests
                 Assert.Equal(5, Assert.Throws<ComException>(() => Ports.Port("COM1").Dispose()).ErrorCode);
             }
         }
+    
+        [Fact]
+        public void OpenedAfterEndInitWithItsEventsInOrder()
+        {
+            var events = new List<string>();
+            using (var com1 = new ComPort { DeviceName = "COM1" })
+            {
+                com1.Opening += (s, e) => events.Add("Opening");
+                com1.Opened += (s, e) => events.Add("Opened");
+                com1.Closing += (s, e) => events.Add("Closing");
+                com1.Closed += (s, e) => events.Add("Closed");
+                com1.BeginInit();
+                com1.Active = true;
+                Assert.False(com1.Active);
+                com1.EndInit();
+                Assert.True(com1.Active);
+                com1.Active = false;
+                Assert.Equal(new[] { "Opening", "Opened", "Closing", "Closed" }, events);
+            }
+        }
+
+        [Fact]
+        public void EventCharacterFullInputAndOverflow()
+        {
+            var rxFlag = new ManualResetEventSlim();
+            var full = new ManualResetEventSlim();
+            var txEmpty = new ManualResetEventSlim();
+            var overflow = new ManualResetEventSlim();
+            using (var com1 = Ports.Port("COM1", p => p.TxEmpty += (s, e) => txEmpty.Set()))
+            using (var com2 = Ports.Port("COM2", p =>
+            {
+                p.Characters.Event = (byte)'\n';
+                p.BufferSizes.Input = 10;
+                p.RxFlag += (s, e) => rxFlag.Set();
+                p.Rx80PercentFull += (s, e) => full.Set();
+                p.LineError += (s, e) => { if (e.Errors == LineErrors.RxOverflow) overflow.Set(); };
+            }))
+            {
+                com1.WriteString("ab\n");
+                Ports.Wait(rxFlag);
+                Ports.Wait(txEmpty);
+                Assert.False(full.IsSet);
+                com1.WriteString("cdefg");
+                Ports.Wait(full);
+                com1.WriteString("hijk");
+                Ports.Wait(overflow);
+                Assert.Equal(10, com2.InputCount);
+                Assert.Equal("ab\ncdefghi", com2.ReadString(10));
+            }
+        }
     }
 }

@@ -258,5 +258,19 @@ namespace Privavio.Tests
             Assert.False(missing.Active);
             Assert.Throws<PDFiumException>(() => new Pdf().LoadDocument(new byte[] { 1, 2, 3 }));
         }
+    
+        [Fact]
+        public void UnsupportedFeatureIsReported()
+        {
+            var features = new System.Collections.Generic.List<PdfFeature>();
+            using (var pdf = new Pdf())
+            {
+                pdf.UnsupportedFeature += (s, e) => features.Add(e.PdfFeature);
+                pdf.LoadDocument(MiniPdf.Build("/Root 1 0 R",
+                    "<< /Type /Catalog /Pages 2 0 R /Collection << /Type /Collection >> >>",
+                    "<< /Type /Pages /Kids [] /Count 0 >>"));
+                Assert.Contains(PdfFeature.PortableCollection, features);
+            }
+        }
     }
 }
