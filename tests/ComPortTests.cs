@@ -92,6 +92,20 @@ namespace Privavio.Tests
         }
 
         [Fact]
+        public void ImmediateShortReadTimesOutAndAbortEndsPendingRead()
+        {
+            using (var com2 = Ports.Port("COM2", p => p.Timeouts.ReadInterval = -1))
+            {
+                Assert.Equal(ComPort.SComTimeout, Assert.Throws<ComException>(() => com2.ReadBytes(5)).Message);
+                com2.Timeouts.ReadInterval = 0;
+                com2.Read(new byte[5], false);
+                var abort = new Thread(com2.AbortInput);
+                abort.Start();
+                Assert.True(abort.Join(5000));
+            }
+        }
+
+        [Fact]
         public void MissingPortAndDeviceNameWhileOpenThrow()
         {
             var missing = new ComPort { DeviceName = "COM9" };

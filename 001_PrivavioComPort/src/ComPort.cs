@@ -1044,7 +1044,7 @@ namespace Privavio.ComPort
 			{
 				// Read total timeout = ReadMultiplier × bytes + ReadConstant, in milliseconds. For
 				// example, 10 × 50 + 100 gives 600 ms for a 50-byte read. A read that ends short
-				// of its count is reported by WaitForReadCompletion as a timeout.
+				// of its count is reported by Read or WaitForReadCompletion as a timeout.
 				KernelAPI.COMMTIMEOUTS timeouts;
 				Check(KernelAPI.GetCommTimeouts(handle, out timeouts));
 				timeouts.ReadIntervalTimeout = (uint)this.timeouts.ReadInterval;
@@ -1596,9 +1596,13 @@ namespace Privavio.ComPort
 				// read from device
 				uint count;
 				// The array stays pinned because the kernel keeps filling it after ReadFile
-				// returns. An immediate false with ERROR_IO_PENDING passes Check.
-				Check(KernelAPI.ReadFile(handle, (void*)readHandle.AddrOfPinnedObject(),
-					requestedReadCount, out count, readOverlapped));
+				// returns. An immediate false with ERROR_IO_PENDING passes Check. A read that
+				// completes at once short of its count timed out as well.
+				bool completed = KernelAPI.ReadFile(handle, (void*)readHandle.AddrOfPinnedObject(),
+					requestedReadCount, out count, readOverlapped);
+				Check(completed);
+				if (completed && requestedReadCount != count)
+					ThrowError(0, SComTimeout);	// simulates read timeout
 				// Without waiting, the method returns while the array is still being filled, and
 				// AfterRead sees it in that state. Its contents are final only after
 				// WaitForReadCompletion or the next Read.

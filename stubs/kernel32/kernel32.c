@@ -113,7 +113,7 @@ typedef struct {
     int open;
     DCB dcb;
     COMMTIMEOUTS timeouts;
-    DWORD mask, events, errors, mask_changes;
+    DWORD mask, events, errors, mask_changes, openings;
     int dtr, rts, brk;
     uint8_t *queue;
     DWORD queue_size, queue_len;
@@ -345,7 +345,9 @@ DWORD CreateFile(const char *name, DWORD access, DWORD share, void *security, DW
         errno = ERROR_ACCESS_DENIED;
         return 0xFFFFFFFF;
     }
+    DWORD openings = port->openings;
     memset(port, 0, sizeof *port);
+    port->openings = openings + 1;
     port->open = 1;
     port->dcb = has_default[n] ? defaults[n] : default_dcb();
     port->queue_size = 4096;
@@ -380,6 +382,7 @@ BOOL CloseHandle(DWORD handle)
         set_lines(port, 0, 0);
         port->open = 0;
         port->mask_changes++;
+        pthread_cond_broadcast(&changed);
         while (port->read)
             pthread_cond_wait(&changed, &lock);
         free(port->queue);
@@ -516,7 +519,8 @@ BOOL SetCommMask(DWORD handle, DWORD mask)
 }
 
 /* Completes at once when the port's events are there; otherwise waits for them, or for a new mask,
- * which ends the wait with no events. */
+ * which ends the wait with no events. A wait whose opening is closed ends with an error and takes
+ * no events, even when the port has been opened again. */
 BOOL WaitCommEvent(DWORD handle, DWORD *mask, OVERLAPPED *overlapped)
 {
     pthread_mutex_lock(&lock);
@@ -525,9 +529,13 @@ BOOL WaitCommEvent(DWORD handle, DWORD *mask, OVERLAPPED *overlapped)
         pthread_mutex_unlock(&lock);
         return fail(port ? ERROR_INVALID_PARAMETER : ERROR_INVALID_HANDLE);
     }
-    DWORD changes = port->mask_changes;
-    while (port->open && !port->events && port->mask_changes == changes)
+    DWORD changes = port->mask_changes, opening = port->openings;
+    while (port->open && port->openings == opening && !port->events && port->mask_changes == changes)
         pthread_cond_wait(&changed, &lock);
+    if (!port->open || port->openings != opening) {
+        pthread_mutex_unlock(&lock);
+        return fail(ERROR_OPERATION_ABORTED);
+    }
     *mask = port->events;
     port->events = 0;
     if (overlapped) {
@@ -559,6 +567,7 @@ BOOL PurgeComm(DWORD handle, DWORD flags)
     if (port) {
         if ((flags & PURGE_RXABORT) && port->read) {
             port->read->abort = 1;
+            pthread_cond_broadcast(&changed);
             while (port->read)
                 pthread_cond_wait(&changed, &lock);
         }
