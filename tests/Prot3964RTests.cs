@@ -132,16 +132,24 @@ namespace Privavio.Tests
         [Fact]
         public void BothEndsSendingAtOnceAreResolvedByPriority()
         {
-            // COM2's notifications wait until it has sent too, so both STX cross on the cable; the
-            // partners' acknowledge timers differ, as two clocks do.
-            var gate = new ManualResetEventSlim();
-            using (var a = new End("COM1", p => p.Priority = Priority.Higher))
-            using (var b = new End("COM2", p => p.AcknowledgeTimout = 500, p => p.RxChar += (s, e) => gate.Wait()))
+            // Each end, its input cleared, waits for the other before its STX goes out, so both STX
+            // cross on the cable; COM1 then waits for COM2's DLE, so it reads STX and DLE at once.
+            // One send attempt must do.
+            var cross = new Barrier(2);
+            Action<ComPort> crossing = p => p.Writing += (s, e) => { if (cross.CurrentPhaseNumber == 0) cross.SignalAndWait(5000); };
+            int held = 0;
+            using (var a = new End("COM1", p => { p.Priority = Priority.Higher; p.SendRetry = 1; }, p =>
+            {
+                crossing(p);
+                p.RxChar += (s, e) => { if (Interlocked.Exchange(ref held, 1) == 0) SpinWait.SpinUntil(() => ((ComPort)s).InputCount >= 2, 5000); };
+            }))
+            using (var b = new End("COM2", null, crossing))
             {
                 byte[] fromA = { 0xA1, 0xA2 }, fromB = { 0xB1, DLE };
+                var sending = new Thread(() => b.Prot.Send(fromB));
+                sending.Start();
                 a.Prot.Send(fromA);
-                b.Prot.Send(fromB);
-                gate.Set();
+                sending.Join();
                 Assert.Equal(fromA, Take(b.Received));
                 Assert.Equal(fromB, Take(a.Received));
                 Ports.Wait(a.Sent);

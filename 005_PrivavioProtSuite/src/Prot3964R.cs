@@ -511,7 +511,7 @@ namespace Privavio.ProtSuite
 											}
 											else
 											{
-												buffer.Clear();
+												i++;
 											}
 											break;
 										}
