@@ -211,6 +211,47 @@ namespace Privavio.Tests
         }
 
         [Fact]
+        public void HighlightIsCreatedWithAttachmentPointsThatCanBeChanged()
+        {
+            using (var pdf = TextDocument())
+            {
+                var quad = new QuadrilateralPoint();
+                quad.Point1 = new PdfPoint { X = 72, Y = 745 };
+                quad.Point2 = new PdfPoint { X = 240, Y = 745 };
+                quad.Point3 = new PdfPoint { X = 72, Y = 715 };
+                quad.Point4 = new PdfPoint { X = 240, Y = 715 };
+                var highlight = new PdfAnnotation
+                {
+                    Subtype = PdfAnnotationSubtype.Highlight,
+                    Rectangle = new PdfRectangle { Left = 72, Bottom = 715, Right = 240, Top = 745 },
+                    HasAttachmentPoints = true,
+                    AttachmentPoints = quad,
+                };
+                pdf.CreateAnnotation(highlight);
+                Assert.Equal(quad, pdf.GetAnnotation(0).AttachmentPoints);
+                highlight.AttachmentPoints.Point2.X = highlight.AttachmentPoints.Point4.X = 200;
+                pdf.SetAnnotation(0, highlight);
+                Assert.Equal(highlight.AttachmentPoints, pdf.GetAnnotation(0).AttachmentPoints);
+            }
+        }
+
+        [Fact]
+        public void GrayImageBitmapKeepsItsGrayValues()
+        {
+            using (var pdf = Load(MiniPdf.Build("/Root 1 0 R",
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 20 10] /Contents 4 0 R /Resources << /XObject << /Im0 5 0 R >> >> >>",
+                MiniPdf.Stream("q 20 0 0 10 0 0 cm /Im0 Do Q"),
+                "<< /Type /XObject /Subtype /Image /Width 2 /Height 1 /ColorSpace /DeviceGray /BitsPerComponent 8 /Filter /ASCIIHexDecode /Length 5 >>\nstream\n8040>\nendstream")))
+            using (var bitmap = pdf.GetObjectBitmap(0))
+            {
+                Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
+                Assert.Equal(Color.FromArgb(64, 64, 64).ToArgb(), bitmap.GetPixel(1, 0).ToArgb());
+            }
+        }
+
+        [Fact]
         public void PagesPathsAndBitmapsAreEdited()
         {
             using (var pdf = TextDocument())

@@ -380,6 +380,14 @@ namespace Privavio.PDFium
 			}
 
 			var result = new Bitmap(width, height, pixelFormat);
+			if (format == 1)
+			{
+				// A gray bitmap's pixels are gray values.
+				var palette = result.Palette;
+				for (var i = 0; i < 256; i++)
+					palette.Entries[i] = Color.FromArgb(i, i, i);
+				result.Palette = palette;
+			}
 			var bitmapData = result.LockBits(new Rectangle(0, 0, result.Width, result.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, pixelFormat);
 			try
 			{
@@ -2500,7 +2508,10 @@ namespace Privavio.PDFium
 				quadPointsF.y3 = (float)value.AttachmentPoints.Point3.Y;
 				quadPointsF.x4 = (float)value.AttachmentPoints.Point4.X;
 				quadPointsF.y4 = (float)value.AttachmentPoints.Point4.Y;
-				Check(PdfAnnot.FPDFAnnot_SetAttachmentPoints(annotation, 0, ref quadPointsF) != 0, "Cannot set attachment points");
+				// A new annotation has no quad to replace yet, so its first one is appended.
+				Check((PdfAnnot.FPDFAnnot_CountAttachmentPoints(annotation) == 0
+					? PdfAnnot.FPDFAnnot_AppendAttachmentPoints(annotation, ref quadPointsF)
+					: PdfAnnot.FPDFAnnot_SetAttachmentPoints(annotation, 0, ref quadPointsF)) != 0, "Cannot set attachment points");
 			}
 
 			var rectangle = new PdfView.FS_RECTF();
