@@ -35,8 +35,9 @@ namespace Privavio.Tests
                 Assert.All(symbols, s =>
                 {
                     Assert.True(bounds.Contains(s.Location) && s.Location.Width > 0, s.Location.ToString());
-                    Assert.NotEmpty(s.Choices);
+                    Assert.Equal(s.Text, s.Choices[0].Text);
                 });
+                Assert.Contains(symbols, s => s.Choices.Length > 1);
             }
         }
 

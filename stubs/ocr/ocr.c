@@ -43,8 +43,16 @@ void Delete(TessBaseAPI *api)
 int Init(TessBaseAPI *api, const char *datapath, const char *language, int engineMode,
          int variableCount, char **variableNames, char **variableValues)
 {
-    return TessBaseAPIInit4(api, datapath, language, (TessOcrEngineMode)engineMode, NULL, 0,
-                            variableNames, variableValues, (size_t)variableCount, 0);
+    int result = TessBaseAPIInit4(api, datapath, language, (TessOcrEngineMode)engineMode, NULL, 0,
+                                  variableNames, variableValues, (size_t)variableCount, 0);
+    /* Symbol choices list each symbol's alternatives: with the LSTM model Tesseract gives them only
+     * in choice mode 2, which is set unless the caller sets the mode itself. */
+    int named = 0;
+    for (int i = 0; i < variableCount; i++)
+        named |= strcmp(variableNames[i], "lstm_choice_mode") == 0;
+    if (result == 0 && !named)
+        TessBaseAPISetVariable(api, "lstm_choice_mode", "2");
+    return result;
 }
 
 void SetImage(TessBaseAPI *api, const unsigned char *imageData, int width, int height,
@@ -53,7 +61,8 @@ void SetImage(TessBaseAPI *api, const unsigned char *imageData, int width, int h
     TessBaseAPISetImage(api, imageData, width, height, bytesPerPixel, bytesPerLine);
 }
 
-/* Tesseract asks after each word whether to stop; the managed callback answers whether to go on. */
+/* Tesseract asks once per text line whether to stop, passing the page's total word count; the
+ * managed callback answers whether to go on. */
 static bool Cancel(void *cancelThis, int words)
 {
     Recognition *r = cancelThis;
