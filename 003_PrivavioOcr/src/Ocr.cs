@@ -301,14 +301,11 @@ namespace Privavio.Ocr
 				// changes or the component is deactivated.
 				using (Bitmap bitmap = new Bitmap(picture))
 				{
-					BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-					int length = data.Stride * data.Height;
-					pictureData = Marshal.AllocHGlobal(length);
-					byte[] pixels = new byte[length];
-					Marshal.Copy(data.Scan0, pixels, 0, length);
-					Marshal.Copy(pixels, 0, pictureData, length);
+					// LockBits writes the 32-bit pixels straight into the kept buffer.
+					BitmapData data = new BitmapData { Width = bitmap.Width, Height = bitmap.Height, Stride = bitmap.Width * 4, PixelFormat = PixelFormat.Format32bppArgb };
+					pictureData = data.Scan0 = Marshal.AllocHGlobal(data.Stride * data.Height);
+					bitmap.UnlockBits(bitmap.LockBits(new Rectangle(0, 0, data.Width, data.Height), ImageLockMode.ReadOnly | ImageLockMode.UserInputBuffer, PixelFormat.Format32bppArgb, data));
 					OcrAPI.SetImage(api, pictureData, data.Width, data.Height, 4, data.Stride);
-					bitmap.UnlockBits(data);
 				}
 			}
 			GCHandle handle = GCHandle.Alloc(this);

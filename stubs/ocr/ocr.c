@@ -46,11 +46,8 @@ int Init(TessBaseAPI *api, const char *datapath, const char *language, int engin
     int result = TessBaseAPIInit4(api, datapath, language, (TessOcrEngineMode)engineMode, NULL, 0,
                                   variableNames, variableValues, (size_t)variableCount, 0);
     /* Symbol choices list each symbol's alternatives: with the LSTM model Tesseract gives them only
-     * in choice mode 2, which is set unless the caller sets the mode itself. */
-    int named = 0;
-    for (int i = 0; i < variableCount; i++)
-        named |= strcmp(variableNames[i], "lstm_choice_mode") == 0;
-    if (result == 0 && !named)
+     * in choice mode 2. */
+    if (result == 0)
         TessBaseAPISetVariable(api, "lstm_choice_mode", "2");
     return result;
 }
