@@ -38,6 +38,8 @@ namespace Privavio.Tests
 
                 picture.RotateFlip(RotateFlipType.Rotate180FlipNone);
                 obr.Picture = picture;
+                Assert.Null(obr.Image);
+                Assert.Empty(obr.Barcodes);
                 obr.Scan();
                 Assert.Equal(Orientation.Down, Assert.Single(obr.Barcodes).Orientation);
             }
@@ -54,6 +56,12 @@ namespace Privavio.Tests
                 Assert.Equal(Symbology.Code128, symbol.Symbology);
                 Assert.Equal("Code128-42", symbol.DataAnsi);
                 Assert.Equal((uint)symbol.Data.Length, symbol.DataLength);
+            }
+            using (var picture = Tool.Image("zint", "-b 20 --scale=2 --esc -o {0} -d 'ab\\0cd'"))
+            using (var obr = Reader(picture))
+            {
+                obr.Scan();
+                Assert.Equal(new byte[] { 97, 98, 0, 99, 100 }, Assert.Single(obr.Barcodes).Data);
             }
         }
 

@@ -55,9 +55,10 @@ namespace Privavio.Obr {
         {
             get
             {
-                // Reads up to the first zero byte, so binary data holding zero bytes is cut short;
-                // DataLength reports the full native length.
-                return Obr.PtrToBytes(ZbarAPI.zbar_symbol_get_data(handle));
+                // Copies DataLength bytes, so binary data holding zero bytes is returned whole.
+                byte[] data = new byte[DataLength];
+                Marshal.Copy(ZbarAPI.zbar_symbol_get_data(handle), data, 0, data.Length);
+                return data;
             }
         }
 
@@ -623,9 +624,15 @@ namespace Privavio.Obr {
             get { return picture; }
             set
             {
-                // Changing the picture discards the earlier results and buffer; the new picture is
-                // read only when Scan runs.
+                // Changing the picture discards the earlier image, results and buffer; the new
+                // picture is read only when Scan runs. The image goes first because it points into
+                // the buffer.
                 picture = value;
+                if (image != null)
+                {
+                    image.Dispose();
+                    image = null;
+                }
                 FreePictureData();
                 ClearBarcodes();
             }
