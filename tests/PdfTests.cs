@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Privavio.PDFium;
 using Xunit;
 using SearchOption = Privavio.PDFium.SearchOption;
@@ -135,6 +136,9 @@ namespace Privavio.Tests
                 Assert.Equal("intro", intro.Name);
                 Assert.Equal(2, intro.PageNumber);
                 Assert.Equal(new[] { 10f, 150f, 2f }, new[] { intro.X, intro.Y, intro.Zoom });
+                var view = new float[4];
+                Assert.Equal(1u, PdfDoc.FPDFDest_GetView(intro.Handle, out uint viewCount, view));
+                Assert.Equal(new[] { 10f, 150f, 2f, 0f }, view);
                 Assert.Equal(2, pdf.GetDestinationByName("intro").PageNumber);
 
                 Assert.Equal(2, pdf.LinkAnnotationCount);
@@ -207,6 +211,48 @@ namespace Privavio.Tests
                     Assert.Equal(0, saved.AnnotationCount);
                     Assert.Throws<PDFiumException>(() => saved.DeleteAnnotation(0));
                 }
+            }
+        }
+
+        static string Utf16(Func<IntPtr, uint, uint> get)
+        {
+            uint length = get(IntPtr.Zero, 0);
+            IntPtr buffer = Marshal.AllocHGlobal((int)length);
+            try
+            {
+                get(buffer, length);
+                return Marshal.PtrToStringUni(buffer);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
+
+        [Fact]
+        public void AttachmentAndAppearanceStringsGoOutAsUtf16()
+        {
+            using (var pdf = TextDocument())
+            {
+                IntPtr attachment = PdfAttachment.FPDFDoc_AddAttachment(pdf.Document, "notes.txt");
+                IntPtr key = Marshal.StringToHGlobalAnsi("Desc");
+                try
+                {
+                    Assert.Equal(1, PdfAttachment.FPDFAttachment_SetFile(attachment, pdf.Document, key, 4));
+                    Assert.Equal(1, PdfAttachment.FPDFAttachment_SetStringValue(attachment, key, "Für Ann"));
+                    Assert.Equal("Für Ann", Utf16((b, l) => PdfAttachment.FPDFAttachment_GetStringValue(attachment, key, b, l)));
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(key);
+                }
+                Assert.Equal("notes.txt", Utf16((b, l) => PdfAttachment.FPDFAttachment_GetName(attachment, b, l)));
+
+                pdf.CreateAnnotation(new PdfAnnotation { Subtype = PdfAnnotationSubtype.Square, Rectangle = new PdfRectangle { Right = 10, Top = 10 } });
+                IntPtr annotation = PdfAnnot.FPDFPage_GetAnnot(pdf.Page, 0);
+                Assert.Equal(1, PdfAnnot.FPDFAnnot_SetAP(annotation, 0, "0 0 1 rg 0 0 10 10 re f"));
+                Assert.Equal("0 0 1 rg 0 0 10 10 re f", Utf16((b, l) => PdfAnnot.FPDFAnnot_GetAP(annotation, 0, b, l)));
+                PdfAnnot.FPDFPage_CloseAnnot(annotation);
             }
         }
 

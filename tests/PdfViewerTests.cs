@@ -9,6 +9,24 @@ namespace Privavio.Tests
 {
     public class PdfViewerTests
     {
+        class MouseViewer : PdfViewer
+        {
+            public void Mouse(MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 1, 5, 5, 0)); OnMouseDown(new MouseEventArgs(button, 1, 5, 5, 0)); OnMouseUp(new MouseEventArgs(button, 1, 5, 5, 0)); }
+        }
+
+        [Fact]
+        public void MouseOverAnInactiveViewerIsNotForwarded()
+        {
+            using (var pdf = new Pdf { PageNumber = 1, FormFill = true })
+            using (var viewer = new MouseViewer { Pdf = pdf })
+            {
+                pdf.LoadDocument(PdfTests.Structured);
+                Assert.NotEqual(IntPtr.Zero, viewer.FormHandle);
+                Assert.False(viewer.Active);
+                viewer.Mouse(MouseButtons.Left);
+            }
+        }
+
         /// <summary>
         /// Runs the form's message loop while a user, on another thread, works in the window.
         /// </summary>

@@ -1221,11 +1221,11 @@ namespace Privavio.PDFium
         /// </param>
         /// <returns></returns>
         [DllImport(PdfView.PDFiumDll, CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt64 FPDFText_GetFontInfo(
+        public static extern UInt32 FPDFText_GetFontInfo(
             IntPtr text_page,
             Int32 index,
             IntPtr buffer,
-            UInt64 buflen,
+            UInt32 buflen,
             out Int32 flags);
         #endregion
 

@@ -525,8 +525,8 @@ namespace Privavio.PDFium
 				Check(PdfEdit.FPDFPageObj_GetDIB(objectHandle, out height, out width, out format, out stride, buffer) != 0, "Cannot retrieve image data");
 				Check(format == 24 || format == 32, "Unsupported bitmap format");
 				var pixelFormat = format == 24 ? System.Drawing.Imaging.PixelFormat.Format24bppRgb : System.Drawing.Imaging.PixelFormat.Format32bppArgb;
-				var bitmap = new Bitmap(width, height, stride, pixelFormat, buffer);
-				return new Bitmap(bitmap);
+				using (var bitmap = new Bitmap(width, height, stride, pixelFormat, buffer))
+					return new Bitmap(bitmap);
 			}
 			finally
 			{
@@ -1013,11 +1013,12 @@ namespace Privavio.PDFium
 				{
 					PdfFormFill.FORM_DoDocumentAAction(formHandle, PdfFormFill.FPDFDOC_AACTION_WC);
 				}
+				// The form fill environment refers to the document, so it exits first.
+				ExitFormFill();
 				PdfView.FPDF_CloseDocument(document);
 				document = IntPtr.Zero;
 			}
 			FreeGlobal(ref contentPtr);
-			ExitFormFill();
 		}
 
 		public void CreateDocument()
@@ -1050,6 +1051,9 @@ namespace Privavio.PDFium
 
 		protected void UnloadPage()
 		{
+			// A path not yet added to the page belongs to no page, so it is destroyed here.
+			if (path != IntPtr.Zero)
+				PdfEdit.FPDFPageObj_Destroy(path);
 			path = IntPtr.Zero;
 			UnloadTextPage();
 			if (page != IntPtr.Zero)
@@ -2162,7 +2166,14 @@ namespace Privavio.PDFium
 			}
 			int second = 10 * ToDigit(value[14]) + ToDigit(value[15]);
 
-			dateTime = new DateTime(year, month, day, hour, minute, second, 0, DateTimeKind.Unspecified);
+			try
+			{
+				dateTime = new DateTime(year, month, day, hour, minute, second, 0, DateTimeKind.Unspecified);
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				return false;
+			}
 
 			if (value[16] != '+' && value[16] != '-' && value[16] != 'Z')
 			{

@@ -222,11 +222,10 @@ namespace Privavio.PDFium
         public static extern int FPDFAnnot_GetNumberValue(System.IntPtr annot, System.IntPtr key, out float value);
 
         /// <summary>
-        /// No MarshalAs is given here, so the value goes out under the default string marshalling
-        /// rather than as UTF-16 like FPDFAnnot_SetStringValue.
+        /// The value goes out as UTF-16, like FPDFAnnot_SetStringValue.
         /// </summary>
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int FPDFAnnot_SetAP(System.IntPtr annot, int appearanceMode, string value);
+        public static extern int FPDFAnnot_SetAP(System.IntPtr annot, int appearanceMode, [MarshalAs(UnmanagedType.LPWStr)] string value);
 
         /// <summary>
         /// Uses the same size-then-fill pattern as FPDFAnnot_GetStringValue. appearanceMode must be

@@ -13,7 +13,7 @@ namespace Privavio.PDFium
         public static extern int FPDFDoc_GetAttachmentCount(System.IntPtr document);
 
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern System.IntPtr FPDFDoc_AddAttachment(System.IntPtr document, string name);
+        public static extern System.IntPtr FPDFDoc_AddAttachment(System.IntPtr document, [MarshalAs(UnmanagedType.LPWStr)] string name);
 
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern System.IntPtr FPDFDoc_GetAttachment(System.IntPtr document, int index);
@@ -39,11 +39,11 @@ namespace Privavio.PDFium
         public static extern int FPDFAttachment_GetValueType(System.IntPtr attachment, System.IntPtr key);
 
         /// <summary>
-        /// The key is a pointer to a narrow string that the caller owns, while the value uses
-        /// default string marshalling.
+        /// The key is a pointer to a narrow string that the caller owns, while the value goes out
+        /// as UTF-16.
         /// </summary>
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int FPDFAttachment_SetStringValue(System.IntPtr attachment, System.IntPtr key, string value);
+        public static extern int FPDFAttachment_SetStringValue(System.IntPtr attachment, System.IntPtr key, [MarshalAs(UnmanagedType.LPWStr)] string value);
 
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern uint FPDFAttachment_GetStringValue(System.IntPtr attachment, System.IntPtr key, System.IntPtr buffer, uint buflen);

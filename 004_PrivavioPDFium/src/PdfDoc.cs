@@ -77,8 +77,11 @@ namespace Privavio.PDFium
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern Int32 FPDFDest_GetDestPageIndex(IntPtr document, IntPtr dest);
 
+        /// <summary>
+        /// pParams receives up to four values, so it must be an array of four.
+        /// </summary>
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 FPDFDest_GetView(IntPtr dest, out UInt32 pNumParams, out Single pParams);
+        public static extern UInt32 FPDFDest_GetView(IntPtr dest, out UInt32 pNumParams, [Out] Single[] pParams);
 
         [DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern Int32 FPDFDest_GetLocationInPage(IntPtr dest, out Int32 hasXVal, out Int32 hasYVal, out Int32 hasZoomVal, out Single x, out Single y, out Single zoom);

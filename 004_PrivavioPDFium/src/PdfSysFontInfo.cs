@@ -84,7 +84,11 @@ namespace Privavio.PDFium
 		/// <summary>
 		/// Let PDFium use font info.
 		/// </summary>
-		/// <param name="pFontInfo">The system font info to be stored.</param>
+		/// <param name="pFontInfo">
+		/// 	The system font info to be stored: a FPDF_SYSFONTINFO written to unmanaged memory
+		/// 	(Marshal.StructureToPtr), which the engine keeps, so the memory and its delegates
+		/// 	must stay alive while the engine uses it.
+		/// </param>
 		/// <remarks>
 		/// The system-supplied font from FPDF_SYSFONTINFO::MapFont will be
 		/// returned if no font can be retrieved from FPDF_GetFont, which means that
@@ -92,7 +96,7 @@ namespace Privavio.PDFium
 		/// </remarks>
 		[DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
 		public static extern void FPDF_SetSystemFontInfo(
-			ref FPDF_SYSFONTINFO pFontInfo);
+			IntPtr pFontInfo);
 
 		/// <summary>
 		/// Get default system font info interface for current
@@ -108,7 +112,7 @@ namespace Privavio.PDFium
 		/// Free default system font info interface.
 		/// </summary>
 		/// <param name="pFontInfo">
-		/// 	Pointer to a FPDF_SYSFONTINFO structure.
+		/// 	Pointer to a FPDF_SYSFONTINFO structure, as FPDF_GetDefaultSystemFontInfo returned it.
 		/// </param>
 		/// <remarks>
 		/// <para>
@@ -122,7 +126,7 @@ namespace Privavio.PDFium
 		/// </remarks>
 		[DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
 		public static extern void FPDF_FreeDefaultSystemFontInfo(
-			ref FPDF_SYSFONTINFO pFontInfo);
+			IntPtr pFontInfo);
 		#endregion Methods 
 
 		#region Structs (1) 

@@ -31,10 +31,10 @@ namespace Privavio.PDFium
 		/// 	Returns 0 if the page has no embedded thumbnail.
 		/// </remarks>
 		[DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-		public static extern ulong FPDFPage_GetDecodedThumbnailData(
+		public static extern uint FPDFPage_GetDecodedThumbnailData(
 			IntPtr page,
 			IntPtr buffer,
-			ulong buflen);
+			uint buflen);
 
 
 		/// <summary>
@@ -64,10 +64,10 @@ namespace Privavio.PDFium
 		/// </para>
 		/// </remarks>
 		[DllImport("pdfium.dll", CallingConvention = CallingConvention.Cdecl)]
-		public static extern ulong FPDFPage_GetRawThumbnailData(
+		public static extern uint FPDFPage_GetRawThumbnailData(
 			IntPtr page,
 			IntPtr buffer,
-			ulong buflen);
+			uint buflen);
 
 
 		/// <summary>

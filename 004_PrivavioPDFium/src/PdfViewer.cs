@@ -1643,7 +1643,7 @@ namespace Privavio.PDFium
 		{
 			// Only the left button is forwarded. Focus is taken after the press so that keystrokes
 			// reach the field that was clicked.
-			if ((e.Button == MouseButtons.Left) && (FormHandle != IntPtr.Zero) 
+			if ((e.Button == MouseButtons.Left) && (FormHandle != IntPtr.Zero) && Active
 				&& DeviceToPage(e.X, e.Y, out Double pageX, out Double pageY))
 			{
 				PdfFormFill.FORM_OnLButtonDown(FormHandle, Page, EncodeShiftState(Control.ModifierKeys, e.Button), pageX, pageY);
@@ -1657,7 +1657,7 @@ namespace Privavio.PDFium
 		/// </summary>
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			if ((e.Button == MouseButtons.Left) && (FormHandle != IntPtr.Zero) 
+			if ((e.Button == MouseButtons.Left) && (FormHandle != IntPtr.Zero) && Active
 				&& DeviceToPage(e.X, e.Y, out Double pageX, out Double pageY))
 			{
 				PdfFormFill.FORM_OnLButtonUp(FormHandle, Page, EncodeShiftState(Control.ModifierKeys, e.Button), pageX, pageY);
@@ -1672,7 +1672,7 @@ namespace Privavio.PDFium
 		{
 			// Moves are forwarded with any buttons held, so drags inside a field keep the buttons
 			// in their flags.
-			if ((FormHandle != IntPtr.Zero) && DeviceToPage(e.X, e.Y, out Double pageX, out Double pageY))
+			if ((FormHandle != IntPtr.Zero) && Active && DeviceToPage(e.X, e.Y, out Double pageX, out Double pageY))
 			{
 				PdfFormFill.FORM_OnMouseMove(FormHandle, Page, EncodeShiftState(Control.ModifierKeys, e.Button), pageX, pageY);
 			}
