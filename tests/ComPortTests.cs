@@ -106,6 +106,42 @@ namespace Privavio.Tests
         }
 
         [Fact]
+        public void PortReopenedWhileAHandlerRunsRaisesEventsFromOneThread()
+        {
+            var threads = new HashSet<int>();
+            var rxChar = new ManualResetEventSlim();
+            bool first = true;
+            using (var com1 = Ports.Port("COM1"))
+            using (var com2 = Ports.Port("COM2", p => p.RxChar += (s, e) =>
+            {
+                lock (threads)
+                    threads.Add(Thread.CurrentThread.ManagedThreadId);
+                rxChar.Set();
+                if (first)
+                {
+                    first = false;
+                    Thread.Sleep(300);
+                }
+            }))
+            {
+                com1.WriteString("x");
+                Ports.Wait(rxChar);
+                com2.Close();
+                com2.Open();
+                Thread.Sleep(500);
+                lock (threads)
+                    threads.Clear();
+                for (int i = 0; i < 20; i++)
+                {
+                    rxChar.Reset();
+                    com1.WriteString("x");
+                    Ports.Wait(rxChar);
+                }
+                Assert.Single(threads);
+            }
+        }
+
+        [Fact]
         public void MissingPortAndDeviceNameWhileOpenThrow()
         {
             var missing = new ComPort { DeviceName = "COM9" };
@@ -137,6 +173,7 @@ namespace Privavio.Tests
                 Assert.True(com1.Active);
                 com1.Active = false;
                 Assert.Equal(new[] { "Opening", "Opened", "Closing", "Closed" }, events);
+                com1.Dispose();
             }
         }
 

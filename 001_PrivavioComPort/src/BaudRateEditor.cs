@@ -73,6 +73,7 @@ namespace Privavio.ComPort
                         // parse succeeds for any list entry.
                         value = int.Parse(listBox.Text);
                     }
+                    listBox.Dispose();
                 }
             }
 

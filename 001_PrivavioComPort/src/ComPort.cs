@@ -90,9 +90,15 @@ namespace Privavio.ComPort
 		private Thread comThread;
 		//
 		/// <summary>
-		/// Bitmask, where COM port events occurred.
+		/// Allocates the bitmask, where COM port events occurred.
 		/// </summary>
-		private uint eventMask;
+		private GCHandle eventMaskHandle;
+		//
+		/// <summary>
+		/// Control whose thread runs an event handler for the notification thread, while that
+		/// thread waits for it.
+		/// </summary>
+		private System.Windows.Forms.Control invokeControl;
 		//
 		/// <summary>
 		/// Amount of requested bytes in read operation.
@@ -309,14 +315,16 @@ namespace Privavio.ComPort
 			// initializes fields
 			this.handle = UInt32.MaxValue;
 			// Pinned for the whole life of the component because the kernel writes into these
-			// blocks while an overlapped wait, read or write is pending, and a block the collector
-			// had moved would leave it writing to stale memory. They are freed only in Dispose.
+			// blocks (and the event mask) while an overlapped wait, read or write is pending, and
+			// a block the collector had moved would leave it writing to stale memory. They are
+			// freed only in Dispose.
 			this.eventOverlappedHandle = GCHandle.Alloc(new KernelAPI.OVERLAPPED(),
 				GCHandleType.Pinned);
 			this.readOverlappedHandle = GCHandle.Alloc(new KernelAPI.OVERLAPPED(),
 				GCHandleType.Pinned);
 			this.writeOverlappedHandle = GCHandle.Alloc(new KernelAPI.OVERLAPPED(),
 				GCHandleType.Pinned);
+			this.eventMaskHandle = GCHandle.Alloc((uint)0, GCHandleType.Pinned);
 
 			// initializes properties
 			this.deviceName = "COM1";
@@ -357,12 +365,18 @@ namespace Privavio.ComPort
 			// pinned blocks that a pending operation may still use are freed.
 			StopNotification();
 			Close();
-			writeOverlappedHandle.Free();
-			readOverlappedHandle.Free();
-			eventOverlappedHandle.Free();
+			// GCHandle.Free on an unallocated handle throws, so each block is freed only if still
+			// allocated, and a second Dispose frees nothing.
+			if (writeOverlappedHandle.IsAllocated)
+				writeOverlappedHandle.Free();
+			if (readOverlappedHandle.IsAllocated)
+				readOverlappedHandle.Free();
+			if (eventOverlappedHandle.IsAllocated)
+				eventOverlappedHandle.Free();
+			if (eventMaskHandle.IsAllocated)
+				eventMaskHandle.Free();
 			// The data buffers are pinned only while a read or write is outstanding, or after a
-			// timeout left them pinned, so they are freed only if still allocated. GCHandle.Free
-			// on an unallocated handle throws.
+			// timeout left them pinned.
 			if (writeHandle.IsAllocated)
 				writeHandle.Free();
 			if (readHandle.IsAllocated)
@@ -388,6 +402,17 @@ namespace Privavio.ComPort
 			}
 		}
 		
+		/// <summary>
+		/// Gets the bitmask, where COM port events occurred.
+		/// </summary>
+		private unsafe uint* eventMask
+		{
+			get
+			{
+				return (uint*)eventMaskHandle.AddrOfPinnedObject();
+			}
+		}
+
 		/// <summary>
 		/// Gets the overlapped structure for read operation.
 		/// </summary>
@@ -1061,17 +1086,17 @@ namespace Privavio.ComPort
 		/// </summary>
 		private unsafe void ThreadProc()
 		{
-			// The loop runs until DestroyThread sets abortThread. DestroyThread also calls
-			// SetCommMask(handle, 0), which completes the pending wait, so the loop can see the
-			// flag.
-			while (!abortThread)
+			// The loop runs until DestroyThread sets abortThread, or another thread has become the
+			// port's notification thread. DestroyThread also calls SetCommMask(handle, 0), which
+			// completes the pending wait, so the loop can see the flag.
+			while (!abortThread && comThread == Thread.CurrentThread)
 			{
 				// waits for communication event
-				if (KernelAPI.WaitCommEvent(handle, out eventMask, eventOverlapped))
+				if (KernelAPI.WaitCommEvent(handle, eventMask, eventOverlapped))
 				{
 					// event occured
 					if (!abortThread)
-						ThreadDoEvent();
+						ThreadDoEvent(*eventMask);
 				}
 				else if (!abortThread)
 				{
@@ -1087,7 +1112,7 @@ namespace Privavio.ComPort
 						// event.
 						if (KernelAPI.WaitForSingleObject(eventOverlapped->hEvent, KernelAPI.INFINITE) ==
 							KernelAPI.WAIT_OBJECT_0 && !abortThread)
-							ThreadDoEvent();
+							ThreadDoEvent(*eventMask);
 					}
 					else
 					{
@@ -1096,10 +1121,16 @@ namespace Privavio.ComPort
 						{
 							ThrowError(errorCode, SysErrorMessage(errorCode));
 						}
+						catch (ComException)
+						{
+							// An exception that left this thread would end the process, so the
+							// failed wait ends the thread instead.
+							return;
+						}
 						finally
 						{
-							// On ERROR_ACCESS_DENIED the port is closed before the exception
-							// leaves the loop. Close stops this thread and makes Active false.
+							// On ERROR_ACCESS_DENIED the port is closed before the thread ends.
+							// Close makes Active false.
 							if (errorCode == KernelAPI.ERROR_ACCESS_DENIED)
 								Close();
 						}
@@ -1138,7 +1169,7 @@ namespace Privavio.ComPort
 					// SynchronizeEvents is true. Invoke blocks this thread until the UI thread has
 					// run the handler.
 					if (control.InvokeRequired || Thread.CurrentThread == comThread && synchronizeEvents)
-						control.Invoke(handler, new object[] {this, args});
+						Invoke(control, handler, args);
 					else
 						handler(this, args);
 				}
@@ -1161,7 +1192,7 @@ namespace Privavio.ComPort
 				if (control != null && !control.IsDisposed)
 				{
 					if (control.InvokeRequired || Thread.CurrentThread == comThread && synchronizeEvents)
-						control.Invoke(handler, new object[] {this, args});
+						Invoke(control, handler, args);
 					else
 						handler(this, args);
 				}
@@ -1171,9 +1202,28 @@ namespace Privavio.ComPort
 		}
 
 		/// <summary>
+		/// Invokes the event handler on the control's thread and waits for it. Meanwhile the
+		/// control is kept in invokeControl, so that DestroyThread on that thread does not wait
+		/// for this one.
+		/// </summary>
+		private void Invoke(System.Windows.Forms.Control control, Delegate handler, EventArgs args)
+		{
+			invokeControl = control;
+			try
+			{
+				control.Invoke(handler, new object[] {this, args});
+			}
+			finally
+			{
+				invokeControl = null;
+			}
+		}
+
+		/// <summary>
 		/// Invokes the current event handler.
 		/// </summary>
-		private void ThreadDoEvent()
+		/// <param name="eventMask">Bitmask, where COM port events occurred.</param>
+		private void ThreadDoEvent(uint eventMask)
 		{
 			// One wake can report several events. They are raised in this fixed order, each at
 			// most once per wake.
@@ -1230,8 +1280,10 @@ namespace Privavio.ComPort
 		/// </summary>
 		private void DestroyThread()
 		{
-			// The method does not wait for the thread to finish. Once its wait returns, the old
-			// thread sees abortThread and exits by itself, while comThread is already null.
+			// Waits until the thread has ended, so that it no longer uses the handle and the event
+			// that FreeHandle closes, nor runs on when CreateThread resets abortThread. It is not
+			// waited for from itself, nor while it waits for this thread to run an event handler:
+			// then it ends once the handler has run, as it is no longer the port's thread.
 			if (comThread != null)
 			{
 				// stops the thread
@@ -1240,6 +1292,13 @@ namespace Privavio.ComPort
 				if (handle != UInt32.MaxValue)
 					KernelAPI.SetCommMask(handle, 0);
 				//
+				if (comThread != Thread.CurrentThread)
+					while (!comThread.Join(10))
+					{
+						System.Windows.Forms.Control control = invokeControl;
+						if (control != null && !control.InvokeRequired)
+							break;
+					}
 				comThread = null;
 			}
 		}

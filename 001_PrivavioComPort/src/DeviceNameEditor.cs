@@ -43,6 +43,7 @@ namespace Privavio.ComPort
                     {
                         value = listBox.SelectedItem;
                     }
+                    listBox.Dispose();
                 }
             }
 

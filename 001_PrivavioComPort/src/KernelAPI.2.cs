@@ -325,12 +325,12 @@ namespace Privavio.ComPort
 
 		/// <summary>
 		/// With an OVERLAPPED, the call may return before the event occurs. The mask is then
-		/// written when the overlapped wait completes.
+		/// written when the overlapped wait completes, so lpEvtMask must stay pinned until then.
 		/// </summary>
 		[DllImport("kernel32.dll", SetLastError=true)]
 		public static unsafe extern bool WaitCommEvent(
 			uint hFile,
-			out uint lpEvtMask,
+			uint *lpEvtMask,
 			OVERLAPPED *lpOverlapped
 		);
 
@@ -464,7 +464,7 @@ namespace Privavio.ComPort
 			string lpApplicationName,
 			string lpKeyName,
 			string lpDefault,
-			string lpReturnedString,
+			System.Text.StringBuilder lpReturnedString,
 			uint nSize,
 			string lpFileName
 		);
