@@ -92,6 +92,24 @@ namespace Privavio.ProtSuite
 		}
 
 		/// <summary>
+		/// Detaches from the port and disposes the timers, so a disposed instance no longer reacts.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				lock (syncRoot)
+				{
+					SetComPort(null);
+					acknowledgeTimer.Dispose();
+					blockTimer.Dispose();
+					characterTimer.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
+		/// <summary>
 		/// Runs once per process, before the first instance is created.
 		/// </summary>
 		static Prot3964R()
