@@ -3,8 +3,8 @@ using System;
 namespace Privavio.ProtSuite
 {
     /// <summary>
-    /// Class for the Ring100Received event arguments.
-    /// Класс аргументов события Ring100Received.
+    /// Class for the DataReceived event arguments.
+    /// Класс аргументов события DataReceived.
     /// </summary>
     public class DataReceivedEventArgs : EventArgs, IDisposable
     {
@@ -14,8 +14,8 @@ namespace Privavio.ProtSuite
         /// Конструктор.
         /// </summary>
         /// <param name="data">
-        /// The data contained in the Ring100 packet.
-        /// Данные, содержащиеся в пакете Ring100.
+        /// The data contained in the received telegram.
+        /// Данные, содержащиеся в принятой телеграмме.
         /// </param>
         public DataReceivedEventArgs(Byte[] data)
         {
@@ -25,8 +25,8 @@ namespace Privavio.ProtSuite
         }
 
         /// <summary>
-        /// The data contained in the Ring100 packet.
-        /// Данные, содержащиеся в пакете Ring100.
+        /// The data contained in the received telegram.
+        /// Данные, содержащиеся в принятой телеграмме.
         /// </summary>
         public Byte[] Data
         {

@@ -651,7 +651,7 @@ namespace Privavio.ProtSuite
 			Reset();
 			sendCount++;
 			// Retries count up from zero set in Send, so with sendRetry 6 the block goes out at
-			// most 7 times before Error.Send.
+			// most 6 times before Error.Send.
 			if (sendCount > sendRetry)
 			{
 				dataToSend.Clear();
@@ -729,10 +729,8 @@ namespace Privavio.ProtSuite
 		}
 	}
 
-	[Serializable]
 	public delegate void DataReceivedEventHandler(object sender, DataReceivedEventArgs e);
 
-	[Serializable]
 	public delegate void ErrorEventHandler(object sender, ErrorEventArgs e);
 
 	public enum Priority : int
