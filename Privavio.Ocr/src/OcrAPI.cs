@@ -399,11 +399,8 @@ namespace Privavio.Ocr
 		[DllImport(OcrAPI.Ocr, CallingConvention = CallingConvention.Cdecl)]
 		internal static extern bool IsValidCharacter(IntPtr api, byte[] utf8Character);
 
-		/// <summary>
-		/// The first parameter is the engine handle, like the api argument of the other calls.
-		/// </summary>
 		[DllImport(OcrAPI.Ocr, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern int GetParagraphItems(IntPtr ap, out IntPtr items);
+		internal static extern int GetParagraphItems(IntPtr api, out IntPtr items);
 		
 		[DllImport(OcrAPI.Ocr, CallingConvention = CallingConvention.Cdecl)]
 		internal static extern void DeleteParagraphItems(IntPtr items, int size);
