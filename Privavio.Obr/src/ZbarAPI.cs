@@ -105,7 +105,7 @@ namespace Privavio.Obr {
         internal static extern IntPtr zbar_image_get_data(IntPtr image);
         
         [DllImport(ZBar, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern UInt32 zbar_image_get_data_length(IntPtr img);
+        internal static extern UInt32 zbar_image_get_data_length(IntPtr image);
         
         [DllImport(ZBar, CallingConvention = CallingConvention.Cdecl)]
         internal static extern UInt32 zbar_image_get_format(IntPtr image);

@@ -691,17 +691,17 @@ namespace Privavio.Obr {
         {
             // AllocHGlobal throws on failure rather than returning zero, so the zero check is only
             // defensive.
-            global::System.IntPtr ptr = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(array.Length);
-            if (ptr != global::System.IntPtr.Zero)
-                global::System.Runtime.InteropServices.Marshal.Copy(array, 0, ptr, array.Length);
+            IntPtr ptr = Marshal.AllocHGlobal(array.Length);
+            if (ptr != IntPtr.Zero)
+                Marshal.Copy(array, 0, ptr, array.Length);
             return ptr;
         }
         private void FreeGlobal(ref IntPtr pointer)
         {
-            if (pointer != global::System.IntPtr.Zero)
+            if (pointer != IntPtr.Zero)
             {
-                global::System.Runtime.InteropServices.Marshal.FreeHGlobal(pointer);
-                pointer = global::System.IntPtr.Zero;
+                Marshal.FreeHGlobal(pointer);
+                pointer = IntPtr.Zero;
             }
         }
 
