@@ -44,9 +44,9 @@ namespace Privavio.ComPort
 		/// <summary>
 		/// These are DCB codes, not bit counts: 0, 1 and 2 mean 1, 1.5 and 2 stop bits.
 		/// </summary>
-		internal const byte ONESTOPBIT = (0);
-		internal const byte ONE5STOPBITS = (1);
-		internal const byte TWOSTOPBITS = (2);
+		internal const byte ONESTOPBIT = 0;
+		internal const byte ONE5STOPBITS = 1;
+		internal const byte TWOSTOPBITS = 2;
 
 		/// <summary>
 		/// Already shifted into DCB.Flags. The DTR field is bits 4–5, mask 0x30.
@@ -375,7 +375,7 @@ namespace Privavio.ComPort
 		[DllImport("kernel32.dll", SetLastError=true)]
 		public static unsafe extern uint WaitForSingleObject(
 			uint hHandle,
-			uint dwMilisenconds
+			uint dwMilliseconds
 		);
 
 		[DllImport("kernel32.dll", SetLastError=true)]

@@ -292,22 +292,18 @@ namespace Privavio.ComPort
   /// <summary>
   /// LineErrorEventHandler
   /// </summary>
-  [Serializable()]
   public delegate void LineErrorEventHandler(object sender, LineErrorEventArgs e);
   /// <summary>
   /// ReadWriteEventHandler
   /// </summary>
-  [Serializable()]
   public delegate void ReadWriteEventHandler(object sender, ReadWriteEventArgs e);
   /// <summary>
   /// DeviceArrivalEventHandler
   /// </summary>
-  [Serializable()]
   public delegate void DeviceArrivalEventHandler(object sender, DeviceArrivalEventArgs e);
   /// <summary>
   /// DeviceRemovedEventHandler
   /// </summary>
-  [Serializable()]
   public delegate void DeviceRemovedEventHandler(object sender, DeviceRemovedEventArgs e);
   #endregion
 }

@@ -1,23 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using size_t = System.UInt32;
-using HANDLE = System.UInt32;
 using DWORD = System.UInt32;
-using BYTE = System.Byte;
 using WORD = System.UInt16;
 using WCHAR = System.Char;
-using BOOL = System.Boolean;
-using LPCWSTR = System.String;
-using SECURITY_ATTRIBUTES = System.IntPtr;
-using COMSTAT = Privavio.ComPort.KernelAPI.COMSTAT;
-using OVERLAPPED = Privavio.ComPort.KernelAPI.OVERLAPPED;
-using COMMCONFIG = Privavio.ComPort.KernelAPI.COMMCONFIG;
-using COMMTIMEOUTS = Privavio.ComPort.KernelAPI.COMMTIMEOUTS;
-using DCB = Privavio.ComPort.KernelAPI.DCB;
-using LPDWORD = System.UInt32;
-using PDWORD = System.UInt32;
 
 namespace Privavio.ComPort
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Threading;
-using KernelAPI = Privavio.ComPort.KernelAPI;
 using Microsoft.Win32;
 
 namespace Privavio.ComPort
@@ -493,7 +492,7 @@ namespace Privavio.ComPort
 				int errorCode = Marshal.GetLastWin32Error();
 				//
 				// ERROR_IO_PENDING (997) is not an error and must not be raised
-				if ((errorCode != 0) && (errorCode != 997))
+				if ((errorCode != 0) && (errorCode != KernelAPI.ERROR_IO_PENDING))
 					ThrowError((uint)errorCode, SysErrorMessage((uint)errorCode));
 			}
 		}
@@ -558,7 +557,7 @@ namespace Privavio.ComPort
 		/// <param name="value">New options value.</param>
 		private void SetOptions(Options value)
 		{
-			if ((object)this.options != (object)value)
+			if (this.options != value)
 			{
 				this.options = value;
 				SetComDcb();
@@ -665,21 +664,21 @@ namespace Privavio.ComPort
 					// 0x30 covers the whole two-bit DTR field, so it is cleared before the new
 					// mode is ORed in. Going from handshake (0x20) to enable (0x10) without
 					// clearing would leave 0x30, a different mode.
-					dcb.Flags = (dcb.Flags & ~(uint)0x30);
+					dcb.Flags = (dcb.Flags & ~KernelAPI.fDtrControl);
 					dcb.Flags = dcb.Flags | dtrMap[(int)flowControl.Dtr];
 				}
 				if ((int)flowControl.Rts != 0)
 				{
 					// 0x3000 is the two-bit RTS field. Going from toggle (0x3000) to disable must
 					// clear both bits, which ORing alone cannot do.
-					dcb.Flags = (dcb.Flags & ~(uint)0x3000);
+					dcb.Flags = (dcb.Flags & ~KernelAPI.fRtsControl);
 					dcb.Flags = dcb.Flags | rtsMap[(int)flowControl.Rts];
 				}
 				if ((int)flowControl.XOnXOff != 0)
 				{
 					// Both XON/XOFF bits are cleared first so that selecting input-only turns
 					// output off, and the reverse.
-					dcb.Flags = (dcb.Flags & ~(uint)(KernelAPI.RXTX_XONXOFF));
+					dcb.Flags = (dcb.Flags & ~KernelAPI.RXTX_XONXOFF);
 					dcb.Flags = dcb.Flags | xOnXOffMap[(int)flowControl.XOnXOff];
 				}
 				// The casts keep only the low 16 bits. For example, 70000 becomes 4464.
@@ -689,37 +688,37 @@ namespace Privavio.ComPort
 				if (options.AbortOnError)
 					dcb.Flags = dcb.Flags | KernelAPI.ABORTONERROR;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.ABORTONERROR;
+					dcb.Flags = dcb.Flags & ~KernelAPI.ABORTONERROR;
 				// Like AbortOnError above, each option bit is set or cleared explicitly, so the
 				// DCB matches the options exactly whatever GetCommState returned.
 				if (options.CheckParity)
 					dcb.Flags = dcb.Flags | KernelAPI.PARITY;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.PARITY;
+					dcb.Flags = dcb.Flags & ~KernelAPI.PARITY;
 				if (options.DiscardNullBytes)
 					dcb.Flags = dcb.Flags | KernelAPI.NULL;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.NULL;
+					dcb.Flags = dcb.Flags & ~KernelAPI.NULL;
 				if (options.DsrSensitivity)
 					dcb.Flags = dcb.Flags | KernelAPI.DSRSENSITIVITY;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.DSRSENSITIVITY;
+					dcb.Flags = dcb.Flags & ~KernelAPI.DSRSENSITIVITY;
 				if (options.OutputCtsFlow)
 					dcb.Flags = dcb.Flags | KernelAPI.OUTXCTSFLOW;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.OUTXCTSFLOW;
+					dcb.Flags = dcb.Flags & ~KernelAPI.OUTXCTSFLOW;
 				if (options.OutputDsrFlow)
 					dcb.Flags = dcb.Flags | KernelAPI.OUTXDSRFLOW;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.OUTXDSRFLOW;
+					dcb.Flags = dcb.Flags & ~KernelAPI.OUTXDSRFLOW;
 				if (options.TxContinueOnXOff)
 					dcb.Flags = dcb.Flags | KernelAPI.TXCONTINUE_XOFF;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.TXCONTINUE_XOFF;
+					dcb.Flags = dcb.Flags & ~KernelAPI.TXCONTINUE_XOFF;
 				if (options.UseErrorChar)
 					dcb.Flags = dcb.Flags | KernelAPI.ERROR_CHAR;
 				else
-					dcb.Flags = dcb.Flags & ~(uint)KernelAPI.ERROR_CHAR;
+					dcb.Flags = dcb.Flags & ~KernelAPI.ERROR_CHAR;
 			}
 			else
 			{
@@ -757,12 +756,12 @@ namespace Privavio.ComPort
 				{
 					// Only the two-bit DTR field is compared. For example, flags 0x...20 map to
 					// index 3, handshake.
-					if (dtrMap[i] == (dcb.Flags & 0x30))
+					if (dtrMap[i] == (dcb.Flags & KernelAPI.fDtrControl))
 						flowControl.Dtr = (DtrControl)i;
 				}
 				for (int i = 0; i < rtsMap.Length; i++)
 				{
-					if (rtsMap[i] == (dcb.Flags & 0x3000))
+					if (rtsMap[i] == (dcb.Flags & KernelAPI.fRtsControl))
 						flowControl.Rts = (RtsControl)i;
 				}
 				for (int i = 0; i < xOnXOffMap.Length; i++)
@@ -3164,7 +3163,7 @@ namespace Privavio.ComPort
 				// DBT_DEVTYP_PORT messages are broadcast to top-level windows by the system and do
 				// not depend on this registration.
 				notFilter.dbcc_size = (uint)Marshal.SizeOf(notFilter);
-				notFilter.dbcc_devicetype = (uint)UserAPI.DBT_DEVTYP_DEVICEINTERFACE;
+				notFilter.dbcc_devicetype = UserAPI.DBT_DEVTYP_DEVICEINTERFACE;
 				// Reading Handle creates the window on the calling thread. WndProc runs only while
 				// that thread pumps messages.
 				notFilter.dbcc_classguid = UserAPI.GUID_DEVINTERFACE_USB_DEVICE;
@@ -3237,7 +3236,7 @@ namespace Privavio.ComPort
 								// which full structure to marshal.
 								UserAPI.DEV_BROADCAST_HDR *hdr =
 									(UserAPI.DEV_BROADCAST_HDR*)message.LParam;
-								switch ((*hdr).dbcc_devicetype)
+								switch ((*hdr).dbch_devicetype)
 								{
 									// Interface arrived
 									case UserAPI.DBT_DEVTYP_DEVICEINTERFACE:
@@ -3255,9 +3254,9 @@ namespace Privavio.ComPort
 										UserAPI.DEV_BROADCAST_PORT filter =
 											(UserAPI.DEV_BROADCAST_PORT)Marshal.PtrToStructure(
 											message.LParam, typeof(UserAPI.DEV_BROADCAST_PORT));
-										// For a port, dbcc_name is the port name.
+										// For a port, dbcp_name is the port name.
 										if (comPort.deviceArrivalHandler != null)
-											comPort.deviceArrivalHandler(comPort, new DeviceArrivalEventArgs(filter.dbcc_name));
+											comPort.deviceArrivalHandler(comPort, new DeviceArrivalEventArgs(filter.dbcp_name));
 									break;}
 								}
 							break;}
@@ -3265,7 +3264,7 @@ namespace Privavio.ComPort
 							{
 								UserAPI.DEV_BROADCAST_HDR *hdr =
 									(UserAPI.DEV_BROADCAST_HDR*)message.LParam;
-								switch ((*hdr).dbcc_devicetype)
+								switch ((*hdr).dbch_devicetype)
 								{
 									// Interface removed
 									case UserAPI.DBT_DEVTYP_DEVICEINTERFACE:
@@ -3283,7 +3282,7 @@ namespace Privavio.ComPort
 											(UserAPI.DEV_BROADCAST_PORT)Marshal.PtrToStructure(
 											message.LParam, typeof(UserAPI.DEV_BROADCAST_PORT));
 										if (comPort.deviceRemovedHandler != null)
-											comPort.deviceRemovedHandler(comPort, new DeviceRemovedEventArgs(filter.dbcc_name));
+											comPort.deviceRemovedHandler(comPort, new DeviceRemovedEventArgs(filter.dbcp_name));
 									break;}
 								}
 							break;}

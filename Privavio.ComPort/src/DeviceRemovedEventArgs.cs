@@ -5,7 +5,7 @@ using Microsoft.Win32;
 namespace Privavio.ComPort
 {
 	/// <summary>
-	/// 	<para>Provides data for the <see cref="ComManager.DeviceRemoved"/> event.</para>
+	/// 	<para>Provides data for the <see cref="ComPort.DeviceRemoved"/> event.</para>
 	/// </summary>
 	public class DeviceRemovedEventArgs : EventArgs, IDisposable
 	{

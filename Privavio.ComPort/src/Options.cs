@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using System.Globalization;
-using KAPI = Privavio.ComPort.KernelAPI;
-using BOOL = System.Boolean;
 
 namespace Privavio.ComPort
 {

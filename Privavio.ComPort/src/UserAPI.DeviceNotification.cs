@@ -98,11 +98,11 @@ namespace Privavio.ComPort
 		[StructLayout(LayoutKind.Sequential, CharSet=CharSet.Unicode)]
 		public struct DEV_BROADCAST_PORT
 		{
-			public uint dbcc_size;
-			public uint dbcc_devicetype;
-			public uint dbcc_reserved;
+			public uint dbcp_size;
+			public uint dbcp_devicetype;
+			public uint dbcp_reserved;
 			[MarshalAs (UnmanagedType.ByValTStr, SizeConst = 255)]
-			public string dbcc_name;
+			public string dbcp_name;
 		}
 
 		/// <summary>
@@ -127,9 +127,9 @@ namespace Privavio.ComPort
 			/// <summary>
 			/// The common prefix of every DEV_BROADCAST structure, read first to pick the full one.
 			/// </summary>
-			public uint dbcc_size;
-			public uint dbcc_devicetype;
-			public uint dbcc_reserved;
+			public uint dbch_size;
+			public uint dbch_devicetype;
+			public uint dbch_reserved;
 		}
 
 		#endregion

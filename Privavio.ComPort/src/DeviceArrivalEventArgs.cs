@@ -5,7 +5,7 @@ using Microsoft.Win32;
 namespace Privavio.ComPort
 {
 	/// <summary>
-	/// 	<para>Provides data for the <see cref="ComManager.DeviceArrival"/> event.</para>
+	/// 	<para>Provides data for the <see cref="ComPort.DeviceArrival"/> event.</para>
 	/// </summary>
 	public class DeviceArrivalEventArgs : EventArgs, IDisposable
 	{
