@@ -3,7 +3,7 @@ namespace Privavio.PDFium
 	using System;
 
 	/// <summary>
-	/// Excpetion thrown by the PDFium library
+	/// Exception thrown by the PDFium library
 	/// </summary>
 	public class PDFiumException : Exception
 	{

@@ -162,10 +162,10 @@ namespace Privavio.PDFium
 							{
 								Marshal.FreeHGlobal(urlPtr);
 							}
-							var count2 = PdfText.FPDFLink_CountRects(linkPage, i);
-							if (count2 > 0)
+							var rectCount = PdfText.FPDFLink_CountRects(linkPage, i);
+							if (rectCount > 0)
 							{
-								var rectangles = new PdfRectangle[count2];
+								var rectangles = new PdfRectangle[rectCount];
 								for (var j = 0; j < rectangles.Length; j++)
 								{
 									PdfText.FPDFLink_GetRect(linkPage, i, j,
@@ -812,7 +812,7 @@ namespace Privavio.PDFium
 			Check(PdfExt.FSDK_SetUnSpObjProcessHandler(unsupportedInfoPtr) != 0, "Cannot set unsupported feature handler");
 		}
 
-		private static void FormFillInvalidate(IntPtr formFillInfo, IntPtr Page, double left, double top, double right, double bottom)
+		private static void FormFillInvalidate(IntPtr formFillInfo, IntPtr page, double left, double top, double right, double bottom)
 		{
 			Pdf pdf;
 			if (!references.TryGetValue(formFillInfo, out pdf))
@@ -823,7 +823,7 @@ namespace Privavio.PDFium
 			for (var i = 0; i < pdf.viewers.Count; i++)
 			{
 				var viewer = pdf.viewers[i];
-				if (viewer.Page == Page)
+				if (viewer.Page == page)
 				{
 					viewer.Invalidate();
 					break;
@@ -865,7 +865,7 @@ namespace Privavio.PDFium
 			}
 		}
 
-		private static void FormSetTextFieldFocusDelegate(IntPtr formFillInfo, string value, uint valueLen, int is_focus)
+		private static void FormFillSetTextFieldFocus(IntPtr formFillInfo, string value, uint valueLen, int isFocus)
 		{
 			Pdf pdf;
 			if (!references.TryGetValue(formFillInfo, out pdf))
@@ -873,11 +873,11 @@ namespace Privavio.PDFium
 				return;
 			}
 
-			if (is_focus != 0 && pdf.FormFieldEnter != null) // focus in
+			if (isFocus != 0 && pdf.FormFieldEnter != null) // focus in
 			{
 				pdf.FormFieldEnter(pdf, new FormFieldEnterEventArgs(value));
 			}
-			else if (is_focus == 0 && pdf.FormFieldExit != null) // focus out
+			else if (isFocus == 0 && pdf.FormFieldExit != null) // focus out
 			{
 				pdf.FormFieldExit(pdf, new EventArgs());
 			}
@@ -902,7 +902,7 @@ namespace Privavio.PDFium
 				invalidateDelegate = new PdfFormFill.FPDF_FORMFILLINFO.FFI_InvalidateDelegate(FormFillInvalidate);
 				setTimerDelegate = new PdfFormFill.FPDF_FORMFILLINFO.FFI_SetTimerDelegate(FormFillSetTimer);
 				killTimerDelegate = new PdfFormFill.FPDF_FORMFILLINFO.FFI_KillTimerDelegate(FormFillKillTimer);
-				setTextFieldFocusDelegate = new PdfFormFill.FPDF_FORMFILLINFO.FFI_SetTextFieldFocusDelegate(FormSetTextFieldFocusDelegate);
+				setTextFieldFocusDelegate = new PdfFormFill.FPDF_FORMFILLINFO.FFI_SetTextFieldFocusDelegate(FormFillSetTextFieldFocus);
 
 				var formFillInfo = new PdfFormFill.FPDF_FORMFILLINFO();
 				formFillInfo.version = 1;

@@ -115,13 +115,13 @@ namespace Privavio.PDFium
 		private void CheckActive()
 		{
 			if (!DesignMode)
-				global::Privavio.PDFium.Pdf.Check(Active, "Cannot perform this operation on an inactive component");
+				Pdf.Check(Active, "Cannot perform this operation on an inactive component");
 		}
 
 		private void CheckInactive()
 		{
 			if (!DesignMode)
-				global::Privavio.PDFium.Pdf.Check(!Active, "Cannot perform this operation on an active component");
+				Pdf.Check(!Active, "Cannot perform this operation on an active component");
 		}
 
 		/// <summary>
@@ -131,7 +131,7 @@ namespace Privavio.PDFium
 		private void CheckFindActive()
 		{
 			CheckActive();
-			global::Privavio.PDFium.Pdf.Check(find != IntPtr.Zero, "Uninitialized search");
+			Pdf.Check(find != IntPtr.Zero, "Uninitialized search");
 		}
 
 		#endregion
@@ -416,9 +416,9 @@ namespace Privavio.PDFium
 			PdfRectangle rectangle = new PdfRectangle();
 			// Page space has y growing upward. After conversion, Top is normally greater than
 			// Bottom.
-			global::Privavio.PDFium.Pdf.Check(DeviceToPage(left, top, out rectangle.Left, out rectangle.Top),
+			Pdf.Check(DeviceToPage(left, top, out rectangle.Left, out rectangle.Top),
 				"Cannot convert to page coordinates");
-			global::Privavio.PDFium.Pdf.Check(DeviceToPage(right, bottom, out rectangle.Right, out rectangle.Bottom),
+			Pdf.Check(DeviceToPage(right, bottom, out rectangle.Right, out rectangle.Bottom),
 				"Cannot convert to page coordinates");
 			return rectangle;
 		}
@@ -449,9 +449,9 @@ namespace Privavio.PDFium
 		public void PageToDevice(PdfRectangle rectangle, out Int32 left, out Int32 top,
 			out Int32 right, out Int32 bottom)
 		{
-			global::Privavio.PDFium.Pdf.Check(PageToDevice(rectangle.Left, rectangle.Top, out left, out top),
+			Pdf.Check(PageToDevice(rectangle.Left, rectangle.Top, out left, out top),
 				"Cannot convert to device coordinates");
-			global::Privavio.PDFium.Pdf.Check(PageToDevice(rectangle.Right, rectangle.Bottom, out right, out bottom),
+			Pdf.Check(PageToDevice(rectangle.Right, rectangle.Bottom, out right, out bottom),
 				"Cannot convert to device coordinates");
 		}
 
@@ -637,7 +637,7 @@ namespace Privavio.PDFium
 			LoadTextPage();
 			PdfPoint pdfPoint;
 			PdfText.FPDFText_GetCharOrigin(textPage, index, out pdfPoint.X, out pdfPoint.Y);
-			global::Privavio.PDFium.Pdf.Check(PageToDevice(pdfPoint.X, pdfPoint.Y, out x, out y),
+			Pdf.Check(PageToDevice(pdfPoint.X, pdfPoint.Y, out x, out y),
 				"Cannot convert to device coordinates");
 		}
 
@@ -759,7 +759,7 @@ namespace Privavio.PDFium
 			// Unloading first ensures the search, text page and cached links of the old page never
 			// outlive it, even if loading the new page throws.
 			UnloadPage();
-			global::Privavio.PDFium.Pdf.Check(Pdf != null, "Pdf property not set");
+			Pdf.Check(Pdf != null, "Pdf property not set");
 			Pdf.CheckActive();
 			// Page number 0 leaves the control with no page loaded, but PageChange is still
 			// raised.
@@ -767,7 +767,7 @@ namespace Privavio.PDFium
 			{
 				// The library indexes pages from zero, so page 1 is index 0.
 				page = PdfView.FPDF_LoadPage(pdf.Document, pageNumber - 1);
-				global::Privavio.PDFium.Pdf.CheckPdf(page != IntPtr.Zero, "Cannot open page " + pageNumber.ToString());
+				Pdf.CheckPdf(page != IntPtr.Zero, "Cannot open page " + pageNumber.ToString());
 				// The form environment must learn about the page before its open action runs.
 				// UnloadPage reverses these two steps.
 				PdfFormFill.FORM_OnAfterLoadPage(page, Pdf.FormHandle);
@@ -823,7 +823,7 @@ namespace Privavio.PDFium
 				// The text page is created lazily, once per loaded page, and reused until the page
 				// unloads.
 				textPage = PdfText.FPDFText_LoadPage(page);
-				global::Privavio.PDFium.Pdf.CheckPdf(textPage != IntPtr.Zero, "Cannot open text page");
+				Pdf.CheckPdf(textPage != IntPtr.Zero, "Cannot open text page");
 			}
 		}
 
@@ -858,7 +858,7 @@ namespace Privavio.PDFium
 			UnloadFind();
 			LoadTextPage();
 			find = PdfText.FPDFText_FindStart(textPage, text, (UInt32)options, startIndex);
-			global::Privavio.PDFium.Pdf.CheckPdf(find != IntPtr.Zero, "Cannot start find");
+			Pdf.CheckPdf(find != IntPtr.Zero, "Cannot start find");
 		}
 
 		/// <summary>
@@ -983,7 +983,7 @@ namespace Privavio.PDFium
 		public String GetText(Int32 startIndex = 0, Int32 count = Int32.MaxValue)
 		{
 			LoadTextPage();
-			return global::Privavio.PDFium.Pdf.GetText(textPage, startIndex, count);
+			return Pdf.GetText(textPage, startIndex, count);
 		}
 
 		private WebLink[] GetWebLinks()
@@ -992,7 +992,7 @@ namespace Privavio.PDFium
 			if (webLinks == null)
 			{
 				LoadTextPage();
-				webLinks = global::Privavio.PDFium.Pdf.GetWebLinks(textPage);
+				webLinks = Pdf.GetWebLinks(textPage);
 			}
 			return webLinks;
 		}
@@ -1019,7 +1019,7 @@ namespace Privavio.PDFium
 		{
 			// The upper bound comes from the cached link list, so this index check does not
 			// trigger detection again.
-			global::Privavio.PDFium.Pdf.Check((index >= 0) && (index < WebLinkCount), "Incorrect index");
+			Pdf.Check((index >= 0) && (index < WebLinkCount), "Incorrect index");
 			return GetWebLinks()[index];
 		}
 
@@ -1034,7 +1034,7 @@ namespace Privavio.PDFium
 				CheckActive();
 				// The annotations are read once per loaded page and kept until UnloadPage clears
 				// them.
-				linkAnnotations = global::Privavio.PDFium.Pdf.GetLinkAnnotations(Pdf.Document, page);
+				linkAnnotations = Pdf.GetLinkAnnotations(Pdf.Document, page);
 			}
 			return linkAnnotations;
 		}
@@ -1060,7 +1060,7 @@ namespace Privavio.PDFium
 		/// <exception cref="ArgumentException">Value of <paramref name="index"/> is wrong.</exception>
 		public LinkAnnotation GetLinkAnnotation(Int32 index)
 		{
-			global::Privavio.PDFium.Pdf.Check((index >= 0) && (index < LinkAnnotationCount), "Incorrect index");
+			Pdf.Check((index >= 0) && (index < LinkAnnotationCount), "Incorrect index");
 			return GetLinkAnnotations()[index];
 		}
 
@@ -1125,7 +1125,7 @@ namespace Privavio.PDFium
 		{
 			CheckActive();
 			// Reading ObjectCount makes a native call, so each indexed access pays for it.
-			global::Privavio.PDFium.Pdf.Check((index >= 0) && (index < ObjectCount), "Incorrect index");
+			Pdf.Check((index >= 0) && (index < ObjectCount), "Incorrect index");
 			return PdfEdit.FPDFPage_GetObject(page, index);
 		}
 
@@ -1162,7 +1162,7 @@ namespace Privavio.PDFium
 			if (handle != IntPtr.Zero)
 				try
 				{
-					return global::Privavio.PDFium.Pdf.ToBitmap(handle);
+					return Pdf.ToBitmap(handle);
 				}
 				finally
 				{
@@ -1182,7 +1182,7 @@ namespace Privavio.PDFium
 		public void GetObjectBounds(Int32 index, out Single left, out Single top, out Single right, out Single bottom)
 		{
 			// The object-bounds call returns left, bottom, right, top in that order.
-			global::Privavio.PDFium.Pdf.Check(PdfEdit.FPDFPageObj_GetBounds(GetObjectHandle(index),
+			Pdf.Check(PdfEdit.FPDFPageObj_GetBounds(GetObjectHandle(index),
 				out left, out bottom, out right, out top) != 0, "Cannot retrieve data");
 		}
 
@@ -1258,8 +1258,8 @@ namespace Privavio.PDFium
 		{
 			Int32 objectIndex = ImageIndexToObjectIndex(index);
 			// -1 here means the image index is past the last image on the page.
-			global::Privavio.PDFium.Pdf.Check(objectIndex != -1, "Incorrect index");
-			return global::Privavio.PDFium.Pdf.GetImage(GetObjectHandle(objectIndex));
+			Pdf.Check(objectIndex != -1, "Incorrect index");
+			return Pdf.GetImage(GetObjectHandle(objectIndex));
 		}
 
 		#endregion
@@ -1351,7 +1351,7 @@ namespace Privavio.PDFium
 			{
 				PdfText.FPDFText_GetBoundedText(textPage, pageLeft, pageTop,
 					pageRight, pageBottom, buffer, length);
-				return global::Privavio.PDFium.Pdf.IntPtrToString(buffer, (UInt32)length);
+				return Pdf.IntPtrToString(buffer, (UInt32)length);
 			}
 			finally
 			{
@@ -1375,9 +1375,9 @@ namespace Privavio.PDFium
 		public void AddBitmap(Bitmap bitmap, Int32 x, Int32 y, Int32 width, Int32 height)
 		{
 			CheckActive();
-			global::Privavio.PDFium.Pdf.Check(DeviceToPage(x, y, out Double pageLeft, out Double pageTop),
+			Pdf.Check(DeviceToPage(x, y, out Double pageLeft, out Double pageTop),
 				"Cannot convert to page coordinates");
-			global::Privavio.PDFium.Pdf.Check(DeviceToPage(x + width, y - height, out Double pageRight, out Double pageBottom),
+			Pdf.Check(DeviceToPage(x + width, y - height, out Double pageRight, out Double pageBottom),
 				"Cannot convert to page coordinates");
 			// page is passed by reference so the call can replace the page handle.
 			pdf.AddBitmap(Pdf.Document, ref page, bitmap, pageLeft, pageTop, pageRight - pageLeft, pageBottom - pageTop);
@@ -1402,8 +1402,8 @@ namespace Privavio.PDFium
 		public Bitmap GetBitmap(Int32 index)
 		{
 			Int32 objectIndex = ImageIndexToObjectIndex(index);
-			global::Privavio.PDFium.Pdf.Check(objectIndex != -1, "Incorrect index");
-			return global::Privavio.PDFium.Pdf.GetBitmap(GetObjectHandle(objectIndex));
+			Pdf.Check(objectIndex != -1, "Incorrect index");
+			return Pdf.GetBitmap(GetObjectHandle(objectIndex));
 		}
 
 		/// <summary>
@@ -1418,7 +1418,7 @@ namespace Privavio.PDFium
 		{
 			CheckActive();
 			// Objects added or changed on the page appear in its content only after this runs.
-			global::Privavio.PDFium.Pdf.CheckPdf(PdfEdit.FPDFPage_GenerateContent(page) != 0,
+			Pdf.CheckPdf(PdfEdit.FPDFPage_GenerateContent(page) != 0,
 				"Cannot create page content");
 		}
 
@@ -1449,7 +1449,7 @@ namespace Privavio.PDFium
 		public PdfAnnotation GetAnnotation(Int32 index)
 		{
 			CheckActive();
-			return global::Privavio.PDFium.Pdf.GetAnnotation(page, index);
+			return Pdf.GetAnnotation(page, index);
 		}
 
 		/// <summary>
@@ -1462,7 +1462,7 @@ namespace Privavio.PDFium
 		public void SetAnnotation(Int32 index, PdfAnnotation value)
 		{
 			CheckActive();
-			global::Privavio.PDFium.Pdf.SetAnnotation(page, index, value);
+			Pdf.SetAnnotation(page, index, value);
 		}
 
 		/// <summary>
@@ -1474,7 +1474,7 @@ namespace Privavio.PDFium
 		public void CreateAnnotation(PdfAnnotation annotation)
 		{
 			CheckActive();
-			global::Privavio.PDFium.Pdf.CreateAnnotation(page, annotation);
+			Pdf.CreateAnnotation(page, annotation);
 		}
 
 		/// <summary>
@@ -1487,7 +1487,7 @@ namespace Privavio.PDFium
 		public void DeleteAnnotation(Int32 index)
 		{
 			CheckActive();
-			global::Privavio.PDFium.Pdf.DeleteAnnotation(page, index);
+			Pdf.DeleteAnnotation(page, index);
 		}
 
 		#endregion
@@ -1791,8 +1791,8 @@ namespace Privavio.PDFium
 		public String GetFormField(Int32 index)
 		{
 			// The index is checked against the annotation count, which needs an open page.
-			global::Privavio.PDFium.Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
-			return global::Privavio.PDFium.Pdf.GetFormField(Page, index);
+			Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
+			return Pdf.GetFormField(Page, index);
 		}
 
 		/// <summary>
@@ -1803,8 +1803,8 @@ namespace Privavio.PDFium
 		/// <exception cref="ArgumentOutOfRangeException"><paramref name="index"/> value is less than 0 or greater than <see cref="FormFieldCount"/> maximum value.</exception>
 		public void SetFormField(Int32 index, String value)
 		{
-			global::Privavio.PDFium.Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
-			global::Privavio.PDFium.Pdf.SetFormField(Page, index, value);
+			Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
+			Pdf.SetFormField(Page, index, value);
 		}
 
 		/// <summary>
@@ -1815,8 +1815,8 @@ namespace Privavio.PDFium
 		/// <returns>Combination of FPDF_FORMFLAG_* flags.</returns>
 		public PdfFormFieldFlag GetFormFieldFlags(Int32 index)
 		{
-			global::Privavio.PDFium.Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
-			return global::Privavio.PDFium.Pdf.GetFormFieldFlags(FormHandle, Page, index);
+			Pdf.Check(index >= 0 && index < FormFieldCount, "Incorrect index");
+			return Pdf.GetFormFieldFlags(FormHandle, Page, index);
 		}
 
 		#endregion

@@ -4,16 +4,13 @@ namespace Privavio.PDFium
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// Read-only carrier of the unsupported feature reported by the native engine.
+	/// Win32 functions used to load the native PDF engine at run time, look up its exports by
+	/// name and copy raw memory.
 	/// </summary>
 	internal class Kernel32
 	{
 		#region Fields...
 
-		/// <summary>
-		/// Win32 functions used to load the native PDF engine at run time, look up its exports by
-		/// name and copy raw memory.
-		/// </summary>
 		private const string Kernel32DllName = "kernel32.dll";
 
 		#endregion
