@@ -101,19 +101,19 @@ namespace Privavio.PDFium
 		{
 			switch (PdfView.FPDF_GetLastError())
 			{
-				case 0:
+				case PdfView.FPDF_ERR_SUCCESS:
 					return string.Empty;
-				case 1:
+				case PdfView.FPDF_ERR_UNKNOWN:
 					return "Unknown error";
-				case 2:
+				case PdfView.FPDF_ERR_FILE:
 					return "File not found or could not be opened";
-				case 3:
+				case PdfView.FPDF_ERR_FORMAT:
 					return "File not in PDF format or corrupted";
-				case 4:
+				case PdfView.FPDF_ERR_PASSWORD:
 					return "Password required or incorrect password";
-				case 5:
+				case PdfView.FPDF_ERR_SECURITY:
 					return "Unsupported security scheme";
-				case 6:
+				case PdfView.FPDF_ERR_PAGE:
 					return "Page not found or content error";
 					
 				default:
@@ -360,15 +360,15 @@ namespace Privavio.PDFium
 
 			switch (format)
 			{
-				case 0:
+				case PdfView.FPDFBitmap_Unknown:
 					return null;
 
-				case 1:
+				case PdfView.FPDFBitmap_Gray:
 					pixelFormat = System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
 					componentCount = 1;
 					break;
 
-				case 2:
+				case PdfView.FPDFBitmap_BGR:
 					pixelFormat = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
 					componentCount = 3;
 					break;
@@ -380,7 +380,7 @@ namespace Privavio.PDFium
 			}
 
 			var result = new Bitmap(width, height, pixelFormat);
-			if (format == 1)
+			if (format == PdfView.FPDFBitmap_Gray)
 			{
 				// A gray bitmap's pixels are gray values.
 				var palette = result.Palette;
@@ -429,7 +429,7 @@ namespace Privavio.PDFium
 
 					if ((options & RenderOption.Printing) != 0)
 					{
-						PdfFormFill.FPDF_SetFormFieldHighlightColor(FormHandle, 0, 0xffe4dd);
+						PdfFormFill.FPDF_SetFormFieldHighlightColor(FormHandle, PdfFormFill.FPDF_FORMFIELD_UNKNOWN, 0xffe4dd);
 						PdfFormFill.FPDF_SetFormFieldHighlightAlpha(FormHandle, 100);
 					}
 				}
@@ -470,7 +470,7 @@ namespace Privavio.PDFium
 			{
 				var image = PdfEdit.FPDFPageObj_NewImageObj(document);
 				CheckPdf(image != IntPtr.Zero, "Cannot create image object");
-				var pdfBitmap = PdfView.FPDFBitmap_CreateEx(bitmapData.Width, bitmapData.Height, 3, bitmapData.Scan0, bitmapData.Stride);
+				var pdfBitmap = PdfView.FPDFBitmap_CreateEx(bitmapData.Width, bitmapData.Height, PdfView.FPDFBitmap_BGRx, bitmapData.Scan0, bitmapData.Stride);
 				CheckPdf(pdfBitmap != IntPtr.Zero, "Cannot create bitmap");
 				try
 				{
@@ -923,7 +923,7 @@ namespace Privavio.PDFium
 				formHandle = PdfFormFill.FPDFDOC_InitFormFillEnvironment(document, formFillInfoPtr);
 				CheckPdf(true, "Cannot initialize form fill environment");
 
-				PdfFormFill.FPDF_SetFormFieldHighlightColor(FormHandle, 0, 0xffe4dd);
+				PdfFormFill.FPDF_SetFormFieldHighlightColor(FormHandle, PdfFormFill.FPDF_FORMFIELD_UNKNOWN, 0xffe4dd);
 				PdfFormFill.FPDF_SetFormFieldHighlightAlpha(FormHandle, 100);
 
 				PdfFormFill.FORM_DoDocumentJSAction(formHandle);
@@ -2601,10 +2601,10 @@ namespace Privavio.PDFium
 		{
 			switch (formType)
 			{
-				case 0: return PdfFormType.None;
-				case 1: return PdfFormType.AcroForm;
-				case 2: return PdfFormType.XfaFull;
-				case 3: return PdfFormType.XfaForeground;
+				case PdfFormFill.FORMTYPE_NONE: return PdfFormType.None;
+				case PdfFormFill.FORMTYPE_ACRO_FORM: return PdfFormType.AcroForm;
+				case PdfFormFill.FORMTYPE_XFA_FULL: return PdfFormType.XfaFull;
+				case PdfFormFill.FORMTYPE_XFA_FOREGROUND: return PdfFormType.XfaForeground;
 				default: return PdfFormType.Unknown;
 			}
 		}
